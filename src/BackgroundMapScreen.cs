@@ -91,7 +91,7 @@ namespace GameStateManagement
             ScreenManager.GraphicsDevice.DepthStencilBuffer = null;
             ScreenManager.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
             ScreenManager.GraphicsDevice.PresentationParameters.EnableAutoDepthStencil = false;
-            backgroundRenderer = new RenderTarget2D(ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, SurfaceFormat.Color, 0, 0);
+            backgroundRenderer = new RenderTarget2D(ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             Mappa.carica("mappa" + GG.currentGameLevel + GG.currentGameQuadro);
             Level = GG.currentGameLevel;
             Quadro = GG.currentGameQuadro;

@@ -149,7 +149,7 @@ namespace GameStateManagement
 
       // The whole map is drawn once into this render target; Draw then blits currentTexture
       // instead of redrawing the cells every frame.
-      backgroundRenderer = new RenderTarget2D(this.ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, SurfaceFormat.Color);
+      backgroundRenderer = new RenderTarget2D(this.ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
       // The map name joins level and board, e.g. level 2 and board 3 give "mappa23"; it must be
       // loaded and processed before start cells are read.

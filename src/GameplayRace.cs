@@ -5,7 +5,6 @@ namespace GameStateManagement
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using System;
-    using HexOBSH;
     /// <summary>
     /// This screen implements the race gameplay.
     /// </summary>
@@ -103,7 +102,7 @@ namespace GameStateManagement
             ScreenManager.GraphicsDevice.RenderState.DepthBufferWriteEnable = false;
             ScreenManager.GraphicsDevice.PresentationParameters.EnableAutoDepthStencil = false;
 
-            backgroundRenderer = new RenderTarget2D(ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, SurfaceFormat.Color, MultiSampleType.None, 0);
+            backgroundRenderer = new RenderTarget2D(ScreenManager.GraphicsDevice, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             // DrawBGTex3 fills currentTexture through its ref parameter. Draw then blits that
             // texture at the world origin every frame, so the map is rendered once here rather
             // than per frame.

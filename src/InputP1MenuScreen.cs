@@ -91,7 +91,7 @@ namespace GameStateManagement
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3); 
          
           
-           Color colour=new Microsoft.Xna.Framework.Graphics.Color(255, 255, 255, TransitionAlpha);
+           Color colour=new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(gradientTexture, backgroundRectangle, colour);
 

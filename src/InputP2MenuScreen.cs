@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using Graviton3;
 
 namespace GameStateManagement
 {
@@ -76,7 +75,7 @@ namespace GameStateManagement
             // 2 / 3 = 170.
             ScreenManager.FadeBackBufferToBlack(TransitionAlpha * 2 / 3);
 
-            Color color = new Color(255, 255, 255, TransitionAlpha);
+            Color color = new Color((byte)255, (byte)255, (byte)255, TransitionAlpha);
             spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(gradientTexture, backgroundRectangle, color);
             spriteBatch.End();

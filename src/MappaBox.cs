@@ -459,7 +459,7 @@ namespace GameStateManagement
         /// </summary>
         public void carica(string filename)
         {
-            FileStream fs = File.Open(StorageContainer.TitleLocation + "\\Content\\" + filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+            FileStream fs = File.Open(Path.Combine(StorageContainer.TitleLocation, "Content", filename), FileMode.Open, FileAccess.Read, FileShare.Read);
             byte[] loader = new byte[WidthX * HeightY];
             using (BinaryReader Mappreader = new BinaryReader(fs))
             {
@@ -659,7 +659,7 @@ namespace GameStateManagement
             int BulSizeP = 18;
             int MWidthX = (int)GG.WorldSizePixel.X;
             int MHeighY = (int)GG.WorldSizePixel.Y;
-            if (TRender == null) TRender = new RenderTarget2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, SurfaceFormat.Color);
+            if (TRender == null) TRender = new RenderTarget2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             device.SetRenderTarget(0, TRender);
             device.Clear(Color.Black);
             // Additive blending means overlapping hex sprites add their channels. This is why each
@@ -937,7 +937,7 @@ namespace GameStateManagement
             //calculate boxI
             ProcessTC3();
 
-            if (TRender == null) TRender = new RenderTarget2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, SurfaceFormat.Color);
+            if (TRender == null) TRender = new RenderTarget2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             device.SetRenderTarget(0, TRender);
             device.Clear(Color.Black);
             spriteBatch.Begin(SpriteBlendMode.Additive, SpriteSortMode.Deferred, SaveStateMode.None);

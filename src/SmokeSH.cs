@@ -19,7 +19,7 @@ namespace GameStateManagement {
 		private void MakedispacementMap() {
 			// The displacement map covers the whole world at one texel per world pixel, so the
 			// Physic pass can look it up by world position.
-			displacementMap = new Texture2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, 1, TextureUsage.None, SurfaceFormat.HalfVector4);
+			displacementMap = new Texture2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.HalfVector4);
 			Mappa.MakeNorm(ref displacementMap, ref norm);
 		}
 		#endregion
@@ -73,43 +73,43 @@ namespace GameStateManagement {
 			renderParticleEffect = content.Load<Effect>("Particle");
 			// create the render target into which the positions, velocities, and lives
 			// of the particles will be rendered.
-			posRT = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
-			velRT = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
-			livesRT = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
+			posRT = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+			velRT = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+			livesRT = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
-			posRTc = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
-			velRTc = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
-			livesRTc = new RenderTarget2D(device, particleCountW, particleCountH, 1,
-				SurfaceFormat.Vector2, MultiSampleType.None, 0);
-
-			// create the texture into which the CPU will put the data that was
-			// created for this single frame.
-			posT = new Texture2D(device, GG.SSL*2, GG.RE_H, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			velT = new Texture2D(device, GG.SSL*2, GG.RE_H, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			livesT = new Texture2D(device, GG.SSL*2, GG.RE_H, 1, TextureUsage.None, SurfaceFormat.Vector2);
+			posRTc = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+			velRTc = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
+			livesRTc = new RenderTarget2D(device, particleCountW, particleCountH, false,
+				SurfaceFormat.Vector2, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
 
 			// create the texture into which the CPU will put the data that was
 			// created for this single frame.
-			posT2 = new Texture2D(device, GG.SSL*2, 1, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			velT2 = new Texture2D(device, GG.SSL*2, 1, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			livesT2 = new Texture2D(device, GG.SSL*2, 1, 1, TextureUsage.None, SurfaceFormat.Vector2);
+			posT = new Texture2D(device, GG.SSL*2, GG.RE_H, false, SurfaceFormat.Vector2);
+			velT = new Texture2D(device, GG.SSL*2, GG.RE_H, false, SurfaceFormat.Vector2);
+			livesT = new Texture2D(device, GG.SSL*2, GG.RE_H, false, SurfaceFormat.Vector2);
 
 			// create the texture into which the CPU will put the data that was
 			// created for this single frame.
-			posT3 = new Texture2D(device, GG.BSL, GG.BMS, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			velT3 = new Texture2D(device, GG.BSL, GG.BMS, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			livesT3 = new Texture2D(device, GG.BSL, GG.BMS, 1, TextureUsage.None, SurfaceFormat.Vector2);
+			posT2 = new Texture2D(device, GG.SSL*2, 1, false, SurfaceFormat.Vector2);
+			velT2 = new Texture2D(device, GG.SSL*2, 1, false, SurfaceFormat.Vector2);
+			livesT2 = new Texture2D(device, GG.SSL*2, 1, false, SurfaceFormat.Vector2);
 
 			// create the texture into which the CPU will put the data that was
 			// created for this single frame.
-			posT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			velT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, 1, TextureUsage.None, SurfaceFormat.Vector2);
-			livesT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, 1, TextureUsage.None, SurfaceFormat.Vector2);
+			posT3 = new Texture2D(device, GG.BSL, GG.BMS, false, SurfaceFormat.Vector2);
+			velT3 = new Texture2D(device, GG.BSL, GG.BMS, false, SurfaceFormat.Vector2);
+			livesT3 = new Texture2D(device, GG.BSL, GG.BMS, false, SurfaceFormat.Vector2);
+
+			// create the texture into which the CPU will put the data that was
+			// created for this single frame.
+			posT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, false, SurfaceFormat.Vector2);
+			velT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, false, SurfaceFormat.Vector2);
+			livesT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, false, SurfaceFormat.Vector2);
 
 			MakedispacementMap();
 			// create particle texture coordinate data
@@ -687,29 +687,23 @@ namespace GameStateManagement {
 
 			// render our particles
 			device.Viewport = VA;
-			device.RenderState.AlphaBlendEnable = true;
-			device.RenderState.AlphaBlendOperation = BlendFunction.Add;
 			// Depth writes are off so particles never hide one another or later geometry.
 			device.RenderState.DepthBufferWriteEnable = false;
-			device.RenderState.PointSpriteEnable = true;
 			// SourceAlpha/One blending adds particles onto what is already drawn, so overlapping
 			// smoke gets brighter and draw order does not matter.
-			device.RenderState.SourceBlend = Blend.SourceAlpha;
-			device.RenderState.DestinationBlend = Blend.One;
-			using (VertexDeclaration declaration = new VertexDeclaration(device, VertexPos.VertexElements)) {
-				device.VertexDeclaration = declaration;
+			device.BlendState = BlendState.Additive;
+			{
+				device.SetVertexBuffer(particlesVB);
 				renderParticleEffect.Begin();
 				renderParticleEffect.CurrentTechnique.Passes[0].Begin();
-				device.Vertices[0].SetSource(particlesVB, 0, VertexPos.SizeInBytes);
 				// Draws every slot in the grid each frame, including empty and expired ones; what
 				// they look like is left to the Particle effect and the lives values.
 				device.DrawPrimitives(PrimitiveType.PointList, 0, particleCountW * particleCountH);
 				renderParticleEffect.CurrentTechnique.Passes[0].End();
 				renderParticleEffect.End();
 			}
-			// Point sprites and blending are switched back off so later drawing is not affected.
-			device.RenderState.PointSpriteEnable = false;
-			device.RenderState.AlphaBlendEnable = false;
+			// Blending is switched back off so later drawing is not affected.
+			device.BlendState = BlendState.Opaque;
 			device.RenderState.DepthBufferWriteEnable = false;
 		}
 		#endregion
