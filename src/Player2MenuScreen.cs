@@ -108,8 +108,16 @@ namespace GameStateManagement
         {
             GG.currentGameLevel++;
 
-            // Clamps at L31 (value 30) using the race limit for both modes.
-            if ((int)GG.currentGameLevel > 30) GG.currentGameLevel = GG.GameLevel.L31;
+            // Clamps at the last level of the mode: L31 (value 30) in Race, L9 (value 8) in
+            // deathmatch.
+            if (GG.currentGameQuadro == GG.GameQuadro.Race)
+            {
+                if ((int)GG.currentGameLevel > 30) GG.currentGameLevel = GG.GameLevel.L31;
+            }
+            else
+            {
+                if ((int)GG.currentGameLevel > 8) GG.currentGameLevel = GG.GameLevel.L9;
+            }
             
             SetMenuEntryText();
         }
