@@ -448,7 +448,7 @@ namespace GameStateManagement
                 if (TIME[i] > 36) usable = false ;
             }
             if (TIME[4] != 27) usable = false ;
-            lev = (int)TIME[4] - 27;
+            lev = (int)TIME[1] - 27;
             INTTOTEXT(TIME, 8, ref Tempo);
 
         }
