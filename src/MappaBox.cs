@@ -918,7 +918,7 @@ namespace GameStateManagement
             // A new PrimitiveBatch is created on every call.
             primitiveBatch = new PrimitiveBatch(device,GG.Content, GG.WorldSizePixel);
 
-            Vector2 HexV1 = Vector2.Zero, HexV2 = Vector2.Zero, HexW = Vector2.Zero, AdjHex = Vector2.Zero;
+            Vector2 HexV1 = Vector2.Zero, HexV2 = Vector2.Zero, HexW = Vector2.Zero, HexC = Vector2.Zero, AdjHex = Vector2.Zero;
             Color TriangleC1 = Color.Black, TriangleC2 = Color.Black, TriangleC3 = Color.Black;
             int BulSizeP = 18;
             int MWidthX = (int)GG.WorldSizePixel.X;
@@ -962,7 +962,7 @@ namespace GameStateManagement
 
                     HexW.X = i;
                     HexW.Y = j;
-                    Cell.RectToWorldC(HexW, ref HexV1);
+                    Cell.RectToWorldC(HexW, ref HexC);
                     TriangleC1 = Color.Black;
                     StartI = BoxI[i][j];
                     if (StartI > 0)
@@ -1062,7 +1062,7 @@ namespace GameStateManagement
                         if (HexV2.Y == GG.OffSet.Y + GG.WorldSizePixelT.Y) HexV2.Y = GG.WorldSizePixel.Y;
                         // The vertex order (V2, V1, centre) sets the winding that the primitive
                         // batch expects. Colours follow the same order.
-                        DrawTriangle(HexV2, HexV1, HexW, TriangleC3, TriangleC2, TriangleC1);
+                        DrawTriangle(HexV2, HexV1, HexC, TriangleC3, TriangleC2, TriangleC1);
                     }
                 }
             }

@@ -24,6 +24,21 @@ EFFECTS = {
     "Copy": ([("TextureSampler", "texture")],
              [("Copy.frag", False, [(0, "TextureSampler", "TextureSampler")], [], [])],
              [("CopyTexture", -1, 0)]),
+    "ParticlePhysics": ([("TextureSampler", "texture"), ("posT", "texture"), ("velT", "texture"),
+                         ("displacementMap", "texture"), ("elapsedTime", "float"), ("Attrito", "float")]
+                        + [("S%dV%s" % (s, v), "float2") for s in (1, 2) for v in ("0", "1", "2", "0V2", "1V0", "2V1")],
+                        [("Reset.frag", False, [], [], []),
+                         ("CopyTexture.frag", False, [(0, "TextureSampler", "TextureSampler"), (1, "posT", "posT"),
+                                                      (2, "velT", "velT")], [], []),
+                         ("Physic.frag", False, [(0, "TextureSampler", "TextureSampler"), (1, "posT", "posT"),
+                                                 (2, "velT", "velT"), (3, "displacementMap", "displacementMap")],
+                          ["elapsedTime", "Attrito"] + ["S%dV%s" % (s, v) for s in (1, 2) for v in ("0", "1", "2", "0V2", "1V0", "2V1")],
+                          [])],
+                        [("Reset", -1, 0), ("CopyTexture", -1, 1), ("Physic", -1, 2)]),
+    "Particle": ([("WVPMatrix", "matrix"), ("posMap", "texture"), ("livesMap", "texture")],
+                 [("Particle.vert", True, [], ["WVPMatrix"], [("TEXCOORD0", 2, 0)]),
+                  ("Particle.frag", False, [(0, "posMap", "posMap"), (1, "livesMap", "livesMap")], [], [])],
+                 [("Particle", 0, 1)]),
 }
 
 
