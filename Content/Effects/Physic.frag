@@ -1,8 +1,8 @@
 // ParticlePhysics, Physic: one step for every particle slot. The drawn texture holds the lives
 // (x: the kind's base, y: base + seconds left; dead once y reaches x), posT the world positions
 // and velT the velocities, in pixels a step. A living particle ages by elapsedTime, slows by
-// Attrito and moves by its velocity; it bounces off the walls of displacementMap and is pushed
-// out of the ships' triangles. Out: 0 lives, 1 positions, 2 velocities.
+// Attrito and moves by its velocity; it bounces off the walls of displacementMap, never moving from
+// the open into a wall, and is pushed out of the ships' triangles. Out: 0 lives, 1 positions, 2 velocities.
 uniform sampler2D TextureSampler;
 uniform sampler2D posT;
 uniform sampler2D velT;
@@ -54,17 +54,17 @@ void main()
         life.y = max(life.y - Physic_uniforms[0].x, life.x);
         v *= Physic_uniforms[1].x;
         vec2 q = p + v;
-        vec4 w = wall(q);
-        if (w.x > 1.5 || q.x < 0.0 || q.y < 0.0 || q.x >= World.x || q.y >= World.y)
+        if (q.x < 0.0 || q.y < 0.0 || q.x >= World.x || q.y >= World.y ||
+            (wall(q).x > 0.5 && wall(p).x < 0.5))
         {
-            // into a wall past its edge: back the way it came
-            v = -v;
+            // From the open into a wall: off its edge if it hits one head on, else back the way
+            // it came. It waits where it is for this step.
+            vec4 w = wall(q);
+            if (w.x > 0.5 && w.x < 1.5 && dot(v, w.yz) < 0.0)
+                v = reflect(v, w.yz);
+            else
+                v = -v;
             q = p;
-        }
-        else if (w.x > 0.5 && dot(v, w.yz) < 0.0)
-        {
-            v = reflect(v, w.yz);
-            q = p + v;
         }
         ship(Physic_uniforms[2].xy, Physic_uniforms[3].xy, Physic_uniforms[4].xy,
              Physic_uniforms[6].xy, Physic_uniforms[7].xy, Physic_uniforms[5].xy, q, v);

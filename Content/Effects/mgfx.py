@@ -15,7 +15,8 @@ KINDS = {"float": (0, 3, 1, 1), "float2": (1, 3, 1, 2), "float4": (1, 3, 1, 4),
 SIZES = {"float": 4, "float2": 8, "float4": 16, "matrix": 64}
 
 # name: (parameters [(name, kind)],
-#        shaders [(file, is_vertex, samplers [(slot, uniform, texture parameter)], uniform parameters,
+#        shaders [(file, is_vertex, samplers [(slot, uniform, texture parameter)] (point, clamped),
+#                  uniform parameters,
 #                  attributes [(name, VertexElementUsage, index)])],
 #        techniques [(name, vertex shader index, pixel shader index)]).
 # A shader's uniform parameters are packed, a vec4 row each (a matrix four), into one constant
@@ -69,7 +70,9 @@ def pack(parameters, shaders, techniques):
         body += struct.pack("<?i", is_vertex, len(glsl)) + glsl
         body += bytes([len(samplers)])
         for slot, uniform, parameter in samplers:
-            body += bytes([0, slot, slot]) + struct.pack("<?", False) + text(uniform) + bytes([names.index(parameter)])
+            # the state: point sampling, clamped (a slot is read whole, never blended with the next)
+            state = bytes([1, 1, 1, 0, 0, 0, 0, 1]) + struct.pack("<iif", 4, 0, 0.0)
+            body += bytes([0, slot, slot]) + struct.pack("<?", True) + state + text(uniform) + bytes([names.index(parameter)])
         cbs = [b for b, (j, shader) in enumerate(buffers) if j == i]
         body += bytes([len(cbs)] + cbs)
         body += bytes([len(attributes)])
