@@ -26,7 +26,7 @@ namespace GameStateManagement.Tests
         public GameScreen Top { get { return Manager.GetScreens().Last(); } }
 
         /// <summary>Runs update and draw for the given number of frames of the given length.</summary>
-        public void Step(int frames = 1, double seconds = 0.05)
+        public void Step(int frames = 1, double seconds = 0.05, bool draw = true)
         {
             for (int i = 0; i < frames; i++)
             {
@@ -34,7 +34,8 @@ namespace GameStateManagement.Tests
                 GameTime time = new GameTime(total, TimeSpan.FromSeconds(seconds));
                 foreach (IUpdateable component in Game.Components.OfType<IUpdateable>())
                     component.Update(time);
-                Manager.Draw(time);
+                if (draw)
+                    Manager.Draw(time);
             }
         }
 
@@ -48,6 +49,13 @@ namespace GameStateManagement.Tests
             for (int i = 0; i < InputState.MaxInputs; i++)
                 input.CurrentKeyboardStates[i] = new KeyboardState(keys);
             return input;
+        }
+
+        /// <summary>Hands the topmost screen the keys held in this frame, then runs the frame.</summary>
+        public void Hold(double seconds, bool draw, params Keys[] keys)
+        {
+            Top.HandleInput(Keys(keys), new GameTime(total, TimeSpan.FromSeconds(seconds)));
+            Step(1, seconds, draw);
         }
 
         /// <summary>Presses the keys, one after the other, on the topmost screen.</summary>
