@@ -70,6 +70,11 @@ namespace GameStateManagement
         }
         public void Render(SpriteBatch spriteBatch, RectangleF visibleArea, ref Texture2D bullettex)
         {
+            foreach (Bullet b in On)
+            {
+                if (b.InSide(ref visibleArea))
+                    spriteBatch.Draw(bullettex, b.NewOffSet, BulletTex, Color.White, b.Rotation, b.O, Scale, SpriteEffects.None, 0);
+            }
         }
 
         public void CollisionMappa(ref MappaBox Mappa, ref Ship ship1, ref Ship ship2, ref bool sh1, ref bool sh2)

@@ -185,6 +185,7 @@ namespace GameStateManagement
             Vector2 SquaraoSP;
             Vector2 SquaraoMin;
             SquaraoMin = NUL;
+            Vector2 Cross = Vector2.Zero;
             if (XStart == XEnd) return false;
             else
             {
@@ -219,7 +220,7 @@ namespace GameStateManagement
                         for (int i = 0; i < 6; i++)
                         {
                             Cell.HexVert(SquaraoE, i, ref VS, ref VE);
-                            if (Cell.Intersect(XStart, XEnd, VS, VE, ref In))
+                            if (Cell.Intersect(XStart, XEnd, VS, VE, ref Cross))
                             {
                                 Cell.AdjHex(SquaraoE, i, ref SquaraoPrima);
                                 // A hex is queued as a next step only if it is not one of the
@@ -236,7 +237,7 @@ namespace GameStateManagement
                                     // This stops the wall that was just left from being hit again.
                                     if (SquaraoPrima != SquaraoE & SquaraoPrima != SquaraoN & SquaraoPrima != SquaraoSP & SquaraoPrima != SquaraoSD)
                                     {
-                                        Rimbalzo(XStart, XEnd, VS, VE, In, ref Rim);
+                                        Rimbalzo(XStart, XEnd, VS, VE, Cross, ref Rim); In = Cross;
                                         collisione = true;
                                     }
                                 }
@@ -247,7 +248,7 @@ namespace GameStateManagement
                             for (int i = 0; i < 6; i++)
                             {
                                 Cell.HexVert(SquaraoN, i, ref VS, ref VE);
-                                if (Cell.Intersect(XStart, XEnd, VS, VE, ref In))
+                                if (Cell.Intersect(XStart, XEnd, VS, VE, ref Cross))
                                 {
                                     Cell.AdjHex(SquaraoN, i, ref SquaraoDa);
                                     if ((SquaraoDa != SquaraoE) & (SquaraoDa != SquaraoN) & (SquaraoDa != SquaraoP) & (SquaraoDa != SquaraoS) & (SquaraoDa != SquaraoSP) & (SquaraoDa != SquaraoSD))
@@ -258,7 +259,7 @@ namespace GameStateManagement
                                     }
                                     if (IsPieno(SquaraoDa))
                                     {
-                                        Rimbalzo(XStart, XEnd, VS, VE, In, ref Rim);
+                                        Rimbalzo(XStart, XEnd, VS, VE, Cross, ref Rim); In = Cross;
                                         collisione = true;
                                     }
                                 }
