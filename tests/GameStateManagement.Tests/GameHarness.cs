@@ -23,7 +23,8 @@ namespace GameStateManagement.Tests
             Manager = Game.Components.OfType<ScreenManager>().Single();
         }
 
-        public GameScreen Top { get { return Manager.GetScreens().Last(); } }
+        /// <summary>The topmost screen that is not on its way out.</summary>
+        public GameScreen Top { get { return Manager.GetScreens().Last(s => !s.IsExiting); } }
 
         /// <summary>Runs update and draw for the given number of frames of the given length.</summary>
         public void Step(int frames = 1, double seconds = 0.05, bool draw = true)
