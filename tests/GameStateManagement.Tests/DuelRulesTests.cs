@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -31,7 +30,7 @@ namespace GameStateManagement.Tests
 
         static Bullet First(Bullets shots)
         {
-            return ((System.Collections.Generic.List<Bullet>)typeof(Bullets).GetField("On", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shots)).FirstOrDefault();
+            return GameHarness.Field<System.Collections.Generic.List<Bullet>>(shots, "On").FirstOrDefault();
         }
 
         [Fact]

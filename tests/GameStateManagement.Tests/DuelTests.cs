@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -23,7 +22,7 @@ namespace GameStateManagement.Tests
 
         T Field<T>(string name)
         {
-            return (T)typeof(GameplayDuel).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Duel);
+            return GameHarness.Field<T>(Duel, name);
         }
 
         Ship Ship(int player) { return Field<Ship[]>("Pl")[player]; }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -42,6 +43,12 @@ namespace GameStateManagement.Tests
 
         /// <summary>Lets every transition finish.</summary>
         public void Settle() { Step(10, 0.2); }
+
+        /// <summary>A private field of one of the game's objects.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
 
         /// <summary>An input state in which the keys were just pressed.</summary>
         public static InputState Keys(params Keys[] keys)

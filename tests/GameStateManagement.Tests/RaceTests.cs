@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -25,15 +24,7 @@ namespace GameStateManagement.Tests
 
         GameplayRace Race { get { return game.Manager.GetScreens().OfType<GameplayRace>().SingleOrDefault(); } }
 
-        Ship Ship(int player)
-        {
-            return ((Ship[])typeof(GameplayRace).GetField("Pl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Race))[player];
-        }
-
-        int Lives(int player)
-        {
-            return ((int[])typeof(GameplayRace).GetField("Lives", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Race))[player];
-        }
+        Ship Ship(int player) { return GameHarness.Field<Ship[]>(Race, "Pl")[player]; }
 
         /// <summary>One Player, Play, and Start Game on the start popup.</summary>
         void StartOnePlayerRace()
@@ -112,15 +103,15 @@ namespace GameStateManagement.Tests
             float start = ship.NewOffSet.Y;
             for (int i = 0; i < 150; i++) game.Hold(Frame, false, Keys.Up);
             Assert.True(ship.NewOffSet.Y < start - 20, "thrust did not lift the ship");
-            SmokeSH smoke = (SmokeSH)typeof(GameplayRace).GetField("SciaSH", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Race);
-            Microsoft.Xna.Framework.Graphics.RenderTarget2D lives = (Microsoft.Xna.Framework.Graphics.RenderTarget2D)typeof(SmokeSH).GetField("livesRT", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(smoke);
+            SmokeSH smoke = GameHarness.Field<SmokeSH>(Race, "SciaSH");
+            Microsoft.Xna.Framework.Graphics.RenderTarget2D lives = GameHarness.Field<Microsoft.Xna.Framework.Graphics.RenderTarget2D>(smoke, "livesRT");
             Vector2[] slots = new Vector2[GG.SMB_W * GG.SMB_H];
             lives.GetData(slots);
             Assert.Contains(slots, slot => slot.Y > slot.X);
             for (int i = 0; i < 10; i++) game.Hold(Frame, false, Keys.Right);
             Assert.Equal(MathHelper.ToRadians(60), ship.BC.Orientation, 3);
 
-            XNA2dCameraZ camera = (XNA2dCameraZ)typeof(GameplayRace).GetField("myCam", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Race);
+            XNA2dCameraZ camera = GameHarness.Field<XNA2dCameraZ>(Race, "myCam");
             RectangleF view = camera.VisibleArea;
             Assert.True(view.Left < ship.NewOffSet.X && ship.NewOffSet.X < view.Right);
             Assert.True(view.Top < ship.NewOffSet.Y && ship.NewOffSet.Y < view.Bottom);

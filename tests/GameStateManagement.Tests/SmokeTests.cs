@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Xunit;
@@ -32,7 +31,7 @@ namespace GameStateManagement.Tests
 
         Vector2[] Read(string target)
         {
-            RenderTarget2D rt = (RenderTarget2D)typeof(SmokeSH).GetField(target, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(smoke);
+            RenderTarget2D rt = GameHarness.Field<RenderTarget2D>(smoke, target);
             Vector2[] data = new Vector2[GG.SMB_W * GG.SMB_H];
             rt.GetData(data);
             return data;
