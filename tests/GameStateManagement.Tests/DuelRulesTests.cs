@@ -71,6 +71,22 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void ARammedShipIsPushedOnAndTheRammerHeldBack()
+        {
+            two.Init(new Vector2(628, 1200));
+            one.Starting = two.Starting = false;
+            one.Gravita = two.Gravita = 0;
+            one.BC.LinVelocity = new Vector2(6, 0);
+            one.Update(0.016f);
+            two.Update(0.016f);
+            Assert.True(one.CrashRH(ref two, 0.016f));
+            // the rammed ship is pushed on, the rammer held back
+            Assert.True(two.BC.LinVelocity.X > 0.5f);
+            Assert.True(one.BC.LinVelocity.X < 5.5f);
+            Assert.Equal(5.94f, one.BC.LinVelocity.X + two.BC.LinVelocity.X, 0.01f);
+        }
+
+        [Fact]
         public void APowerUpIsTakenByTheShipThatTouchesItOrGoesAwayUntaken()
         {
             Texture2D pu = null;
