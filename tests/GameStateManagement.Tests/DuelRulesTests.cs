@@ -40,7 +40,7 @@ namespace GameStateManagement.Tests
             Bullets shots = new Bullets(GG.MaxBullet, GG.BInvMass, GG.BAttrito, GG.BGravita, ref smoke);
             bool hit1 = false, hit2 = false;
             // straight down from the middle of the floor's top hex edge
-            shots.Fire(new Vector2(612, 1380), MathHelper.Pi, Vector2.Zero, GG.BSpeed, 1, 0.02f);
+            shots.Fire(new Vector2(612, 1370), MathHelper.Pi, Vector2.Zero, GG.BSpeed, 1, 0.02f);
             Bullet shot = First(shots);
             for (int i = 0; i < 6 && shot.Speed.Y > 0; i++)
             {

@@ -101,10 +101,10 @@ namespace GameStateManagement.Tests
             Assert.Equal(4, map.NumLines);
 
             Vector2 cross = Vector2.Zero, bounce = Vector2.Zero, hex = Vector2.Zero;
-            Assert.True(map.Collision(new Vector2(612, 1380), new Vector2(612, 1420), ref cross, ref bounce));
-            Assert.Equal(new Vector2(612, 1408), cross);
-            Assert.Equal(new Vector2(612, 1396), bounce);
-            Assert.True(map.CollisionHex(new Vector2(612, 1380), new Vector2(612, 1420), ref hex));
+            Assert.True(map.Collision(new Vector2(612, 1370), new Vector2(612, 1400), ref cross, ref bounce));
+            Assert.Equal(new Vector2(612, 1390), cross);
+            Assert.Equal(new Vector2(612, 1380), bounce);
+            Assert.True(map.CollisionHex(new Vector2(612, 1370), new Vector2(612, 1400), ref hex));
             Assert.True(map.IsPieno(hex));
 
             Assert.False(map.Collision(new Vector2(605, 1100), new Vector2(700, 1200), ref cross, ref bounce));

@@ -127,7 +127,7 @@ namespace GameStateManagement.Tests
                 game.Hold(Frame, false);
                 Assert.False(ship.Dying);
             }
-            Assert.True(ship.NewOffSet.Y < 1408, "the ship sank into the floor");
+            Assert.True(ship.NewOffSet.Y < 1390, "the ship sank into the floor");
         }
 
         [Fact]

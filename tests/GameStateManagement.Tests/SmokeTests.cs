@@ -69,8 +69,8 @@ namespace GameStateManagement.Tests
         [Fact]
         public void SmokeBouncesOffTheFloorAndStaysOutOfWalls()
         {
-            // straight down onto the bottom wall, which starts at y = 1408
-            smoke.Fire1(new Vector2(600, 1370), new Vector2(660, 1370), MathHelper.Pi, GG.SP, 0.02f);
+            // straight down onto the bottom wall, which starts at y = 1390
+            smoke.Fire1(new Vector2(600, 1350), new Vector2(660, 1350), MathHelper.Pi, GG.SP, 0.02f);
             bool bounced = false;
             for (int step = 0; step < 30; step++)
             {
