@@ -106,59 +106,51 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// A menu key of player one, or a button of a pad.
+        /// A menu key of player one, or either of two buttons of a pad.
         /// </summary>
-        bool IsMenuPress(Keys key, Buttons button, PlayerIndex? controllingPlayer,
+        bool IsMenuPress(Keys key, Buttons button1, Buttons button2, PlayerIndex? controllingPlayer,
                          out PlayerIndex playerIndex)
         {
             return IsNewKeyPress(key, PlayerIndex.One, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(button, controllingPlayer, out playerIndex);
+                   IsNewButtonPress(button1, controllingPlayer, out playerIndex) ||
+                   IsNewButtonPress(button2, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuSelect(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Space, PlayerIndex.One, controllingPlayer, out playerIndex) ||
+            return IsMenuPress(Keys.Space, Buttons.A, Buttons.Start, controllingPlayer, out playerIndex) ||
                    IsNewKeyPress(Keys.Enter, PlayerIndex.One, controllingPlayer, out playerIndex) ||
-                   IsNewKeyPress(GG.Tasti[1][(int)GG.Ts.F], PlayerIndex.Two, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.A, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+                   IsNewKeyPress(GG.Tasti[1][(int)GG.Ts.F], PlayerIndex.Two, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuCancel(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsNewKeyPress(Keys.Escape, PlayerIndex.One, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.B, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Back, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Escape, Buttons.B, Buttons.Back, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuUp(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsMenuPress(Keys.Up, Buttons.DPadUp, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickUp, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Up, Buttons.DPadUp, Buttons.LeftThumbstickUp, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuDown(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsMenuPress(Keys.Down, Buttons.DPadDown, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickDown, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Down, Buttons.DPadDown, Buttons.LeftThumbstickDown, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuLeft(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsMenuPress(Keys.Left, Buttons.DPadLeft, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickLeft, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Left, Buttons.DPadLeft, Buttons.LeftThumbstickLeft, controllingPlayer, out playerIndex);
         }
 
         public bool IsMenuRight(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsMenuPress(Keys.Right, Buttons.DPadRight, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.LeftThumbstickRight, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Right, Buttons.DPadRight, Buttons.LeftThumbstickRight, controllingPlayer, out playerIndex);
         }
 
         public bool IsPauseGame(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            return IsMenuPress(Keys.Escape, Buttons.Back, controllingPlayer, out playerIndex) ||
-                   IsNewButtonPress(Buttons.Start, controllingPlayer, out playerIndex);
+            return IsMenuPress(Keys.Escape, Buttons.Back, Buttons.Start, controllingPlayer, out playerIndex);
         }
 
         /// <summary>
