@@ -1,7 +1,6 @@
 // Stand-in for XNA 3.1's Xbox sign-in, Guide and marketplace services, which cannot be had here.
 // Nobody is ever signed in, the Guide is never shown, the marketplace opens nothing and the game
 // runs as a trial (unpaid); only a test may change IsTrialMode.
-using System;
 
 namespace Microsoft.Xna.Framework.GamerServices
 {
