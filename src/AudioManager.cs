@@ -393,9 +393,8 @@ namespace GameStateManagement
                 // StopEngine1 left it rather than restarting.
                 if (si_Engine1.State != SoundState.Playing)
                 {
-                    // The volume is not set here, so the engine plays at whatever volume the
-                    // instance already has.
                     si_Engine1.Resume();
+                    si_Engine1.Volume = GG.GameConfig.Data.currentSoundLevel;
                 }
         }
         public void PlayEngine2()
@@ -403,6 +402,7 @@ namespace GameStateManagement
                 if (si_Engine2.State != SoundState.Playing)
                 {
                     si_Engine2.Resume();
+                    si_Engine2.Volume = GG.GameConfig.Data.currentSoundLevel;
                 }
         }
         public void StopEngine1()
@@ -427,6 +427,7 @@ namespace GameStateManagement
 			if (si_Spawnpu.State != SoundState.Playing)
 			{
 				si_Spawnpu.Play();                    
+				si_Spawnpu.Volume = GG.GameConfig.Data.currentSoundLevel;
 			}		
 		}
         public void PlayGetpu()
@@ -435,6 +436,7 @@ namespace GameStateManagement
                 if (si_Getpu.State != SoundState.Playing)
                 {
                     si_Getpu.Play();
+                    si_Getpu.Volume = GG.GameConfig.Data.currentSoundLevel;
                 }
             
         }

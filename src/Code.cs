@@ -417,7 +417,7 @@ namespace GameStateManagement
 
         }
 
-        public void Decodifica(ref String Tempo, ref int lev, ref String Nome, int livelloref, ref String Codice)
+        public bool Decodifica(ref String Tempo, ref int lev, ref String Nome, int livelloref, ref String Codice)
         {
             initx();
 
@@ -450,6 +450,7 @@ namespace GameStateManagement
             if (TIME[4] != 27) usable = false ;
             lev = (int)TIME[1] - 27;
             INTTOTEXT(TIME, 8, ref Tempo);
+            return usable;
 
         }
 

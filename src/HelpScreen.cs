@@ -196,6 +196,7 @@ namespace GameStateManagement
                 // count.
                 if (Page < GG.SlideHelp)
                 {
+                    transitionIn = false;
                     transitionOut = true;
                     TransitionTime = 0f;
                 }

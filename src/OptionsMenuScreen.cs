@@ -54,10 +54,10 @@ namespace GameStateManagement
 
         void SetMenuEntryText()
         {
-            // The index is the level times 10, truncated toward zero, so a level of 0.5 reads
-            // AudioLevel[5]. AudioLevel needs an entry at maxAudio*10.
-            soundlevelMenuEntry.Text = "Sound Level: " + GG.AudioLevel[(int)(GG.GameConfig.Data.currentSoundLevel*10)];
-            musiclevelMenuEntry.Text = "Music Level: " + GG.AudioLevel[(int)(GG.GameConfig.Data.currentMusicLevel * 10)];
+            // The index is the level times 10, rounded, so a level of 0.5 (or 0.4999999 after
+            // float steps) reads AudioLevel[5]. AudioLevel needs an entry at maxAudio*10.
+            soundlevelMenuEntry.Text = "Sound Level: " + GG.AudioLevel[(int)Math.Round(GG.GameConfig.Data.currentSoundLevel*10)];
+            musiclevelMenuEntry.Text = "Music Level: " + GG.AudioLevel[(int)Math.Round(GG.GameConfig.Data.currentMusicLevel * 10)];
             livesMenuEntry.Text = "Lives: " + GG.GameConfig.Data.NumLives;
             // The label is the inverse of the flag: Collision true shows "Collision: No".
             if(GG.GameConfig.Data.Collision)

@@ -180,10 +180,9 @@ namespace GameStateManagement
                 // Draw a New Best laptime ( If any )
                 if (GG.GameScore.IsBest(GG.BestLap, (int)GG.currentGameLevel) || best )
                 {
+                    // Insert runs once, on the first Draw that finds the new best lap.
+                    if (!best) GG.GameScore.Insert(GG.BestLap, (int)GG.currentGameLevel);
                     best = true;
-                    // Runs on every Draw while best is set, so the same lap is passed to Insert
-                    // once per frame, not just once.
-                    GG.GameScore.Insert(GG.BestLap, (int)GG.currentGameLevel);
                     position.Y += gameFont.LineSpacing * GG.MenuEntryScale;
                     text = "New Best Lap!";
                     origin = gameFont.MeasureString(text) / 2;
@@ -217,9 +216,8 @@ namespace GameStateManagement
                 // Draw a New Best laptime ( If any )
                 if (GG.GameScore.IsBest(GG.BestLap, (int)GG.currentGameLevel) || best )
                 {
+                    if (!best) GG.GameScore.Insert(GG.BestLap, (int)GG.currentGameLevel);
                     best = true;
-                    // As above, Insert is called on every frame once best is set.
-                    GG.GameScore.Insert(GG.BestLap, (int)GG.currentGameLevel);
                     position.Y += 60;
                     text = "New Best Lap!";
                     origin = gameFont.MeasureString(text) / 2;

@@ -14,19 +14,19 @@ namespace GameStateManagement.Tests
 
             string back = "";
             int level = -1;
-            code.Decodifica(ref back, ref level, ref name, 0, ref made);
+            Assert.True(code.Decodifica(ref back, ref level, ref name, 0, ref made));
             Assert.Equal(7, level);
             Assert.Equal("17150432", back);
         }
 
         [Fact]
-        public void ACodeMadeForAnotherNameDecodesToAnotherTime()
+        public void ACodeMadeForAnotherNameIsRefused()
         {
             Code code = new Code();
             string time = "1:15:432", name = "DARIO", other = "MARIO", made = "", back = "";
             int level = 0;
             code.CreaCodice(ref time, ref name, 7, ref made);
-            code.Decodifica(ref back, ref level, ref other, 0, ref made);
+            Assert.False(code.Decodifica(ref back, ref level, ref other, 0, ref made));
             Assert.NotEqual("17150432", back);
         }
 

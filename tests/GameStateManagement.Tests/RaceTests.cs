@@ -98,11 +98,14 @@ namespace GameStateManagement.Tests
         public void ThrustLiftsTheShipLeavingSmokeTurningTurnsItAndTheCameraFollows()
         {
             GG.GameConfig.Data.Smoke = true;
+            GG.GameConfig.Data.currentSoundLevel = 0.3f;
             StartOnePlayerRace();
             Ship ship = Ship(0);
             float start = ship.NewOffSet.Y;
             for (int i = 0; i < 150; i++) game.Hold(Frame, false, Keys.Up);
             Assert.True(ship.NewOffSet.Y < start - 20, "thrust did not lift the ship");
+            // the engine plays at the sound level of the options
+            Assert.Equal(0.3f, GG.Audio.si_Engine1.Volume, 3);
             SmokeSH smoke = GameHarness.Field<SmokeSH>(Race, "SciaSH");
             Microsoft.Xna.Framework.Graphics.RenderTarget2D lives = GameHarness.Field<Microsoft.Xna.Framework.Graphics.RenderTarget2D>(smoke, "livesRT");
             Vector2[] slots = new Vector2[GG.SMB_W * GG.SMB_H];
