@@ -88,6 +88,7 @@ namespace GameStateManagement
             Box.X = CurrOffSet.X - GG.BulletTexW / 2;
             Box.Y = CurrOffSet.Y - GG.BulletTexW / 2;
             ToOff = false;
+            NumRimalzi = 0;
         }
 
         public void Off()

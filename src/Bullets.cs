@@ -40,7 +40,7 @@ namespace GameStateManagement
             if (Off.Count <= 0) return;
             Bullet b = Off[0];
             b.On(Pos, dir, speed, Rspeed);
-            // A negative mrimb leaves the bounce setting that b.On gave the bullet.
+            // A negative mrimb leaves the bullet's bounce limit as it was; b.On restarts the count.
             if (mrimb >= 0) b.Rimalza(mrimb);
             Off.Remove(b);
             On.Add(b);
@@ -97,7 +97,8 @@ namespace GameStateManagement
                     if (ship2 != null && !ship2.Dying) if (ship2.Bullet(b.CurrOffSet, b.NewOffSet)) { sh2 = true; b.ToOff = true; coll = false; }
                     if (!coll)
                     {
-                        Scia.SciaBullet(b.CurrOffSet, b.NewOffSet, b.Rotation + MathHelper.Pi);
+                        if (Scia != null)
+                            Scia.SciaBullet(b.CurrOffSet, b.NewOffSet, b.Rotation + MathHelper.Pi);
                         continue;
                     }
                     // When NuovoRimalzo returns true, the bullet is retired with an explosion
@@ -105,7 +106,8 @@ namespace GameStateManagement
                     if (b.NuovoRimalzo())
                     {
                         b.ToOff = true;
-                        Scia.ExpSciaBullet(b.CurrOffSet);
+                        if (Scia != null)
+                            Scia.ExpSciaBullet(b.CurrOffSet);
                         GG.Audio.PlayExplosion1();
                         break;
                     }
@@ -126,7 +128,7 @@ namespace GameStateManagement
                     float speed = b.Speed.Length();
                     newdir.Normalize();
                     b.Speed = newdir * speed;
-                    b.Rotation = (float)Math.Atan2(b.Speed.Y, b.Speed.X);
+                    b.Rotation = (float)Math.Atan2(b.Speed.X, -b.Speed.Y);
                     GG.Audio.PlayCollision2();
                 }
             }

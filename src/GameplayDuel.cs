@@ -78,12 +78,14 @@ namespace GameStateManagement
       Vector2 NewOff = new Vector2(0, 0);
       Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref NewOff);
 
-      // In one-player mode Pl[1] stays null, while LoadContent and Update use Pl[1] without
-      // checking, so only the two-player branch leaves a complete pair.
+      // LoadContent and Update use Pl[1] without checking, so one-player mode makes it too; it is
+      // neither drawn nor steered.
       if (GG.currentGameType==GG.GameType.OnePlayer)
       {
         Mappa.Cell.RectToWorldC(Mappa.StartPosizion[3], ref NewOff);
         Pl[0] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship1C);
+        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[4], ref NewOff);
+        Pl[1] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship2C);
       }
       else
       {
@@ -173,8 +175,7 @@ namespace GameStateManagement
       // the backdrop.
       Mappa.DrawBGTex3(ref spriteBatch, this.ScreenManager.GraphicsDevice, ref backgroundRenderer, ref currentTexture, ref gate, ref bullet, ref copyEffect);
 
-      // SciaSH exists only when smoke is enabled, yet the crash paths in Update call its Explosion
-      // methods whatever that setting is.
+      // SciaSH exists only when smoke is enabled, so the crash paths in Update check for it.
       if (GG.GameConfig.Data.Smoke)
       {
         SciaSH = new SmokeSH(this.ScreenManager.GraphicsDevice, content, spriteBatch, ref Mappa);
@@ -196,6 +197,8 @@ namespace GameStateManagement
       if (GG.currentGameType == GG.GameType.OnePlayer)
       {
         initBar1();
+        // drawmenu2 still shows a handicap that player one's pick-up gives Pl[1].
+        initBar2();
       }
       else
       {
@@ -283,7 +286,8 @@ namespace GameStateManagement
             Pl[0].Dying = true;
             Pl[0].Fire = false;
             Pl[0].PowerUpEnd();
-            SciaSH.Explosion1(Pl[0].NewOffSet);
+            if (SciaSH != null)
+              SciaSH.Explosion1(Pl[0].NewOffSet);
             GG.Audio.PlayExplosion3();
           }
         }
@@ -337,7 +341,8 @@ namespace GameStateManagement
             Pl[1].Dying = true;
             Pl[1].Fire = false;
             Pl[1].PowerUpEnd();
-            SciaSH.Explosion2(Pl[1].NewOffSet);
+            if (SciaSH != null)
+              SciaSH.Explosion2(Pl[1].NewOffSet);
             GG.Audio.PlayExplosion3();
           }
         }
@@ -390,8 +395,11 @@ namespace GameStateManagement
             Pl[1].Dying = true;
             Pl[0].PowerUpEnd();
             Pl[1].PowerUpEnd();
-            SciaSH.Explosion1(Pl[0].NewOffSet);
-            SciaSH.Explosion2(Pl[1].NewOffSet);
+            if (SciaSH != null)
+            {
+              SciaSH.Explosion1(Pl[0].NewOffSet);
+              SciaSH.Explosion2(Pl[1].NewOffSet);
+            }
             GG.Audio.PlayExplosion3();
             GG.Audio.PlayExplosion3();
           }
@@ -435,14 +443,16 @@ namespace GameStateManagement
         {
           Pl[0].Dying = true;
           Pl[0].PowerUpEnd();
-          SciaSH.Explosion1(Pl[0].NewOffSet);
+          if (SciaSH != null)
+            SciaSH.Explosion1(Pl[0].NewOffSet);
           GG.Audio.PlayExplosion3();
         }
         if (sh2 && !Pl[1].Dying && !Pl[1].Starting)
         {
           Pl[1].Dying = true;
           Pl[1].PowerUpEnd();
-          SciaSH.Explosion2(Pl[1].NewOffSet);
+          if (SciaSH != null)
+            SciaSH.Explosion2(Pl[1].NewOffSet);
           GG.Audio.PlayExplosion3();
         }
 
@@ -481,11 +491,11 @@ namespace GameStateManagement
         }
         // Trail anchors for a dying ship are moved off-screen to negative coordinates, so no smoke
         // follows the wreck.
-        if (Pl[0].Dying)
+        if (Pl[0].Dying && SciaSH != null)
         {
           SciaSH.ShipData1(new Vector2(-100, -100), new Vector2(-50, -50), new Vector2(-150, -150));
         }
-        if (Pl[1].Dying)
+        if (Pl[1].Dying && SciaSH != null)
         {
           SciaSH.ShipData2(new Vector2(-100, -100), new Vector2(-50, -50), new Vector2(-150, -150));
         }

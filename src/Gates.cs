@@ -194,17 +194,18 @@ namespace GameStateManagement
                 return;
             }
 
-            // Crossing the gate just passed again does not count as progress.
+            // Crossing the gate just passed again does not count as progress. Only the start
+            // gate splits laps, so the whole frame counts here.
             if (i == GoingGate)
             {
                 if (CurrentLap == 0)
                 {
-                    warmup += tempo;
+                    warmup += dt;
                     TimeToString(warmup, ref WarmUp);
                 }
                 else if (CurrentLap > 0)
                 {
-                    lap += tempo;
+                    lap += dt;
                     TimeToString(lap, ref Lap);
                 }
 
@@ -250,12 +251,12 @@ namespace GameStateManagement
                     GG.Audio.PlayBeep();
                     if (CurrentLap == 0)
                     {
-                        warmup += tempo;
+                        warmup += dt;
                         TimeToString(warmup, ref WarmUp);
                     }
                     else if (CurrentLap > 0)
                     {
-                        lap += tempo;
+                        lap += dt;
                         TimeToString(lap, ref Lap);
                     }
                 }

@@ -57,6 +57,7 @@ namespace GameStateManagement
             for (int i = 0; i < levele; i++)
             {
                 c = Color.Red;
+                c.A = 125;
                 // Segments stack upward from pos + ps, 3 pixels apart.
                 p.Y = pos.Y + ps.Y - i * 3;
                 spriteBatch.Draw(mHealthBar, p, c);
@@ -70,6 +71,7 @@ namespace GameStateManagement
             for (int i = levele; i < div; i++)
             {
                 c = Color.Yellow;
+                c.A = 125;
                 p.Y = pos.Y + ps.Y - i * 3;
                 spriteBatch.Draw(mHealthBar, p, c);
             }

@@ -277,6 +277,8 @@ namespace GameStateManagement
                                     Riflesso(XStart, XEnd, In, ref Rim);
                                     return true;
                                 }
+                                // Only one of them is solid: the edge reflection in Rim stands.
+                                return true;
                             }
                             else
                             {
@@ -1087,10 +1089,13 @@ namespace GameStateManagement
             currentTexture = backgroundRenderer.GetTexture();
         }
         /// <summary>
-        /// This only releases the array references. TRender and waveT are not disposed here.
+        /// Releases the array references, and the render target (waveT is the same texture) and
+        /// primitive batch that drawing the background made.
         /// </summary>
         public void Dispose()
         {
+            if (TRender != null) TRender.Dispose();
+            if (primitiveBatch != null) primitiveBatch.Dispose();
             for (int a = 0; a < WidthX; a++)
             {
                 Box[a] = null;

@@ -56,8 +56,8 @@ static public float CalculateMass(Vector2[] A, int Anum, float density)
 static public float CalculateInertia(Vector2[] A, int Anum, float mass)
 {
     // This is the moment about the origin. Example: a 2x2 box with mass 4 has w=2 and rx=4 for
-    // each edge, giving 4/6*32/8 ≈ 2.667, which is m(w²+h²)/12. With Anum 0 both sums stay 0 and
-    // the result is NaN.
+    // each edge, giving 4/6*32/8 ≈ 2.667, which is m(w²+h²)/12. When both sums stay 0 (Anum 0,
+    // or a segment through the origin) there is no inertia.
     if (Anum == 1)        // no inertia !!
         return 0;
 
@@ -74,6 +74,8 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
         ui += w * rx;
         ua += w;
     }
+    if (ua == 0)
+        return 0;
     float inertia = mass / 6.0f * (ui / ua);
     return inertia;
 }

@@ -88,8 +88,8 @@ namespace GameStateManagement
                     if (Mappa.CollisionHexSimple(Ship1.NewVert[0], Ship1.NewVert[1], MapPowerUpCoord))
                     {
                         // Later checks are not skipped, so one touch can run this block several
-                        // times in a frame and play the sound again; Ship1 is also tested before
-                        // Ship2, and both flags can be set in the same frame.
+                        // times in a frame; Ship1 is tested before Ship2, which then finds the
+                        // power-up taken.
                         Ship1PU = true;
                         IsPowerUp = false;//la nave ha preso il PU e quindi non è piu presente
                         NoPUTime = (float)rand.NextDouble() * GG.DefaultNOPUTime;
@@ -131,6 +131,7 @@ namespace GameStateManagement
                         GG.Audio.PlayGetpu();
                     }
 
+                    if (Ship1PU) return;
                     //controlla la collisione con la seconda nave
                     if (Mappa.CollisionHexSimple(Ship2.NewVert[0], Ship2.NewVert[1], MapPowerUpCoord))
                     {

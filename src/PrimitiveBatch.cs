@@ -73,5 +73,10 @@ namespace GameStateManagement
                 device.DrawUserPrimitives(primitiveType, vertices, 0, primitiveCount);
             positionInBuffer = 0;
         }
+
+        public void Dispose()
+        {
+            basicEffect.Dispose();
+        }
     }
 }

@@ -127,7 +127,7 @@ namespace GameStateManagement
         /// Pivot inside the 36x46 source rectangle. It must match the local origin of VertO so the
         /// sprite and the collision triangle rotate together.
         /// </summary>
-        public Vector2 O = new Vector2(18f, 23f); // pivot per la rotazione
+        public Vector2 O = new Vector2(18f, 24f); // pivot per la rotazione
         public int W = 36; // larghezza del rettangolo
         /// <summary>
         /// W×H spans VertO: x from -18 to 18 = 36, y from -24 to 22 = 46.

@@ -702,9 +702,9 @@ namespace GameStateManagement {
 				renderParticleEffect.CurrentTechnique.Passes[0].End();
 				renderParticleEffect.End();
 			}
-			// Blending is switched back off so later drawing is not affected.
+			// Blending is switched back off and depth writes back on so later drawing is not affected.
 			device.BlendState = BlendState.Opaque;
-			device.RenderState.DepthBufferWriteEnable = false;
+			device.RenderState.DepthBufferWriteEnable = true;
 		}
 		#endregion
 	}

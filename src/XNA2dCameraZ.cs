@@ -137,10 +137,10 @@ namespace GameStateManagement
                     position.X = visibleArea.X + visibleArea.Width / 2f;
                 }
             }
-            // Zoom is half the world size over the visible size, so showing half the world on each
-            // axis gives zoom 1.
-            zoom.X = worldArea.Width / 2f / visibleArea.Width;
-            zoom.Y = worldArea.Height / 2f / visibleArea.Height;
+            // Zoom is the viewport size over the visible size, so the framed box fills the screen;
+            // showing a viewport's worth of world gives zoom 1.
+            zoom.X = Vport.X / visibleArea.Width;
+            zoom.Y = Vport.Y / visibleArea.Height;
 
 
             Vector3 source = new Vector3(position, 0f);

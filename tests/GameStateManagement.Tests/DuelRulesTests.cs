@@ -87,6 +87,13 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void ASegmentThroughItsCentreHasNoInertia()
+        {
+            Vector2[] segment = { new Vector2(0, -10), new Vector2(0, 10) };
+            Assert.Equal(0f, PolyColl.CalculateInertia(segment, 2, 5f));
+        }
+
+        [Fact]
         public void APowerUpIsTakenByTheShipThatTouchesItOrGoesAwayUntaken()
         {
             Texture2D pu = null;

@@ -127,6 +127,32 @@ namespace GameStateManagement.Tests
         }
 
         [Fact]
+        public void WithSmokeAndCollisionOffAShipFiringAsItFallsDiesOnTheFloor()
+        {
+            GG.GameConfig.Data.Smoke = false;
+            GG.GameConfig.Data.Collision = false;
+            StartDuel();
+            Ship one = Ship(0);
+            for (int i = 0; i < 600 && !one.Dying; i++) game.Hold(Frame, false, Keys.Down);
+            Assert.True(one.Dying);
+            for (int i = 0; i < 10; i++) game.Hold(0.5, false);
+            Assert.Equal(2, Lives(0));
+        }
+
+        [Fact]
+        public void AOnePlayerDeathmatchLoads()
+        {
+            game.Press(Keys.Enter);
+            GG.currentGameQuadro = GG.GameQuadro.Deadmatch;
+            game.Press(Keys.Enter);
+            game.Settle();
+            Assert.IsType<StartMenuScreen>(game.Top);
+            game.Press(Keys.Enter);
+            for (int i = 0; i < 60; i++) game.Hold(Frame, true, Keys.Down);
+            Assert.IsType<GameplayDuel>(game.Top);
+        }
+
+        [Fact]
         public void PauseResumesRestartsAndQuits()
         {
             StartDuel();

@@ -69,13 +69,15 @@ namespace GameStateManagement.Tests
             Lap(20);
             Assert.True(gates.NewLap);
             Assert.Equal(2, gates.CurrentLap);
-            // half of the first frame, 20 frames, half of each of the four gates' frames
-            Assert.Equal(2.25f, gates.bestlap, 0.001f);
-            Assert.Equal("0:02:250", gates.BestLap);
+            // half of the first frame, 20 frames, the three middle gates' whole frames and half
+            // of the start gate's frame
+            Assert.Equal(2.4f, gates.bestlap, 0.001f);
+            // the float sum lands just under 2.4, and the time is cut, not rounded
+            Assert.Equal("0:02:399", gates.BestLap);
 
             Lap(30);
-            Assert.Equal(3.25f, gates.lastlap, 0.001f);
-            Assert.Equal(2.25f, gates.bestlap, 0.001f);
+            Assert.Equal(3.4f, gates.lastlap, 0.001f);
+            Assert.Equal(2.4f, gates.bestlap, 0.001f);
             Fly(1);
             Assert.False(gates.NewLap);
         }
@@ -108,6 +110,27 @@ namespace GameStateManagement.Tests
             Assert.True(map.IsPieno(hex));
 
             Assert.False(map.Collision(new Vector2(605, 1100), new Vector2(700, 1200), ref cross, ref bounce));
+
+            // up along the island's side, through a hex corner where only one of the two hexes
+            // ahead is wall
+            Assert.True(map.Collision(new Vector2(602, 500), new Vector2(602, 458), ref cross, ref bounce));
+            Assert.Equal(new Vector2(602, 499), cross);
+        }
+
+        [Fact]
+        public void TheCameraFramesTwoPointsToFillTheScreenAtOneScale()
+        {
+            XNA2dCameraZ camera = new XNA2dCameraZ(1280, 720, 100, 3000, 1000);
+            Vector2 p1 = new Vector2(1000, 500), p2 = new Vector2(1400, 600);
+            camera.Soggetto(ref p1, ref p2);
+            RectangleF view = camera.VisibleArea;
+            Matrix m = camera.ViewTransformationMatrix();
+            Vector2 topLeft = Vector2.Transform(new Vector2(view.Left, view.Top), m);
+            Vector2 bottomRight = Vector2.Transform(new Vector2(view.Right, view.Bottom), m);
+            Assert.Equal(0f, topLeft.X, 2);
+            Assert.Equal(0f, topLeft.Y, 2);
+            Assert.Equal(1280f, bottomRight.X, 2);
+            Assert.Equal(720f, bottomRight.Y, 2);
         }
 
         [Fact]
