@@ -20,7 +20,7 @@ namespace GameStateManagement
         private float m_fInvMass;
         private float m_fInvInertia;
 
-        private MM m_xOrientation;
+        private Matrix2x2 m_xOrientation;
 
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace GameStateManagement
         {
             get { return m_fOrientation; }
             // Keeps the rotation matrix matching the angle used for collision.
-            set { m_fOrientation = value; m_xOrientation = new MM(value); }
+            set { m_fOrientation = value; m_xOrientation = new Matrix2x2(value); }
         }
 
         public float Density
@@ -163,13 +163,13 @@ namespace GameStateManagement
             int ll = m_iNumVertices;
             Vector2 xr = m_xPosition;
             Vector2 vd = m_xVelocity;
-            MM xa = m_xOrientation;
+            Matrix2x2 xa = m_xOrientation;
 
             Vector2[] vdd = xBody.m_axVertices;
             int llo = xBody.m_iNumVertices;
             Vector2 xrr = xBody.m_xPosition;
             Vector2 vddo = xBody.m_xVelocity;
-            MM xaa = xBody.m_xOrientation;
+            Matrix2x2 xaa = xBody.m_xOrientation;
             if (!PolyColl.Collide(ref v, ll, ref xr, ref vd, ref xa,
                                   ref vdd, llo, ref xrr, ref vddo, ref xaa,
                                   ref n, ref fTOI))

@@ -102,14 +102,14 @@ namespace GameStateManagement
             // is applied.
             if (m > 0.0f)	return;
 
-            float Vtangent = MM.Normalise(ref t1);
+            float Vtangent = Matrix2x2.Normalise(ref t1);
 
             Microsoft.Xna.Framework.Vector2 imp;
             Microsoft.Xna.Framework.Vector2 impNormal = Microsoft.Xna.Framework.Vector2.Zero;
             Microsoft.Xna.Framework.Vector2 impFriction = Microsoft.Xna.Framework.Vector2.Zero;
 
-            float nCross0 = MM.Cross(Dist0, Ncoll);
-            float nCross1 = MM.Cross(Dist1, Ncoll);
+            float nCross0 = Matrix2x2.Cross(Dist0, Ncoll);
+            float nCross1 = Matrix2x2.Cross(Dist1, Ncoll);
             float nCross0Sq = nCross0 * nCross0;
             float nCross1Sq = nCross1 * nCross1;
 
@@ -126,15 +126,15 @@ namespace GameStateManagement
             if (dbg_UseFriction)
             {
                 // lambda is negative whenever this runs, so the friction term points against t1.
-                impFriction = fCoF * lambda * MM.Direction(t1);
+                impFriction = fCoF * lambda * Matrix2x2.Direction(t1);
             }
 
             imp = impNormal + impFriction;
 
             Microsoft.Xna.Framework.Vector2 lin0 = imp * m0;
             Microsoft.Xna.Framework.Vector2 lin1 = -imp * m1;
-            float angular0 = MM.Cross(Dist0, imp) * i0;
-            float angular1 = -MM.Cross(Dist1, imp) * i1;
+            float angular0 = Matrix2x2.Cross(Dist0, imp) * i0;
+            float angular1 = -Matrix2x2.Cross(Dist1, imp) * i1;
 
             if (m0 > 0.0f) V0 = V0 + lin0;
             if (m1 > 0.0f) V1 = V1 + lin1;
@@ -150,7 +150,7 @@ namespace GameStateManagement
                 float normalImpulseEst = -Vtangent / m;							// compute estimated normal impulse
                 if (normalImpulseEst < fCoF)
                 {
-                    Microsoft.Xna.Framework.Vector2 dir = -MM.Direction(t1);	// static friction direction
+                    Microsoft.Xna.Framework.Vector2 dir = -Matrix2x2.Direction(t1);	// static friction direction
                     float fCoSF = s_xContactMaterial.StaticFriction;
                     ResolveCollision(ref dir, 0.0f, 0.00f, fCoSF,
                         ref  C0, ref P0, ref V0, ref w0, m0, i0,

@@ -76,23 +76,23 @@ namespace GameStateManagement
     void initship()
     {
       Vector2 NewOff = new Vector2(0, 0);
-      Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref NewOff);
+      Mappa.Cell.RectToWorldC(Mappa.StartPosition[0], ref NewOff);
 
       // LoadContent and Update use Pl[1] without checking, so one-player mode makes it too; it is
       // neither drawn nor steered.
       if (GG.currentGameType==GG.GameType.OnePlayer)
       {
-        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[3], ref NewOff);
+        Mappa.Cell.RectToWorldC(Mappa.StartPosition[3], ref NewOff);
         Pl[0] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship1C);
-        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[4], ref NewOff);
+        Mappa.Cell.RectToWorldC(Mappa.StartPosition[4], ref NewOff);
         Pl[1] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship2C);
       }
       else
       {
-        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[3], ref NewOff);
+        Mappa.Cell.RectToWorldC(Mappa.StartPosition[3], ref NewOff);
         Pl[0] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship1C);
 
-        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[4], ref NewOff);
+        Mappa.Cell.RectToWorldC(Mappa.StartPosition[4], ref NewOff);
         Pl[1] = new Ship(NewOff, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita, ref ship, ref shipon, GG.Ship2C);
       }
     }
@@ -166,9 +166,9 @@ namespace GameStateManagement
       // follows the ships without being reset.
       myCam.Soggetto(ref Pl[0].NewOffSet, ref Pl[1].NewOffSet);
 
-      Mappa.Cell.RectToWorldC(Mappa.StartPosizion[3], ref NewOff);
+      Mappa.Cell.RectToWorldC(Mappa.StartPosition[3], ref NewOff);
       Pl[0].Init(NewOff);
-      Mappa.Cell.RectToWorldC(Mappa.StartPosizion[4], ref NewOff);
+      Mappa.Cell.RectToWorldC(Mappa.StartPosition[4], ref NewOff);
       Pl[1].Init(NewOff);
 
       // This must run after the map is loaded, because it fills currentTexture, which Draw uses as
@@ -468,7 +468,7 @@ namespace GameStateManagement
             End = true;
             Exit = true;
           }
-          Mappa.Cell.RectToWorldC(Mappa.StartPosizion[3], ref NewOff);
+          Mappa.Cell.RectToWorldC(Mappa.StartPosition[3], ref NewOff);
           Pl[0].Init(NewOff);
         }
         if (Pl[1].Restart)
@@ -486,7 +486,7 @@ namespace GameStateManagement
               Exit = true;
             }
           }
-          Mappa.Cell.RectToWorldC(Mappa.StartPosizion[4], ref NewOff);
+          Mappa.Cell.RectToWorldC(Mappa.StartPosition[4], ref NewOff);
           Pl[1].Init(NewOff);
         }
         // Trail anchors for a dying ship are moved off-screen to negative coordinates, so no smoke

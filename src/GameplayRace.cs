@@ -113,7 +113,7 @@ namespace GameStateManagement
             initship();
 
             Vector2 wppos;
-            // One player starts at StartPosizion[0]. Two players use [1] and [2]. The restart code
+            // One player starts at StartPosition[0]. Two players use [1] and [2]. The restart code
             // in Update uses the same indices.
             if (GG.currentGameType == GG.GameType.OnePlayer)
             {
@@ -121,7 +121,7 @@ namespace GameStateManagement
                 // The same ship is passed twice, so the camera follows a single subject.
                 myCam.Soggetto(ref Pl[0].NewOffSet, ref Pl[0].NewOffSet);
                 Lap[0] = new Gates(ref Mappa.Lines, Mappa.NumLines, ref gate);
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[0], ref wppos);
                 Pl[0].Init(wppos);
             }
             else
@@ -130,9 +130,9 @@ namespace GameStateManagement
                 myCam.Soggetto(ref Pl[0].NewOffSet, ref Pl[1].NewOffSet);                
                 Lap[0] = new Gates(ref Mappa.Lines, Mappa.NumLines, ref gate);
                 Lap[1] = new Gates(ref Mappa.Lines, Mappa.NumLines, ref gate);
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[1], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[1], ref wppos);
                 Pl[0].Init(wppos);
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[2], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[2], ref wppos);
                 Pl[1].Init(wppos);
             }
 
@@ -159,17 +159,17 @@ namespace GameStateManagement
         private void initship()
         {
             Vector2 wppos = new Vector2(0f, 0f);
-            Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref wppos);
+            Mappa.Cell.RectToWorldC(Mappa.StartPosition[0], ref wppos);
             if (GG.currentGameType == GG.GameType.OnePlayer)
             {
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[0], ref wppos);
                 Pl[0] = new Ship(wppos, GG.Spinta, GG.Density, GG.Attrito, GG.Gravita,ref ship,ref shipon, GG.Ship1C);
             }
             else
             {
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[1], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[1], ref wppos);
                 Pl[0] = new Ship(wppos, GG.Spinta, GG.Density, GG.Attrito,GG.Gravita,ref ship, ref shipon, GG.Ship1C);
-                Mappa.Cell.RectToWorldC(Mappa.StartPosizion[2], ref wppos);
+                Mappa.Cell.RectToWorldC(Mappa.StartPosition[2], ref wppos);
                 Pl[1] = new Ship(wppos, GG.Spinta, GG.Density, GG.Attrito,GG.Gravita,ref ship,ref shipon, GG.Ship2C);
             }
 
@@ -387,7 +387,7 @@ namespace GameStateManagement
                             GG.TBestLap = Lap[0].BestLap;
                         }
 
-                        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[0], ref wppos);
+                        Mappa.Cell.RectToWorldC(Mappa.StartPosition[0], ref wppos);
                         Pl[0].Init(wppos);
 
                         Lap[0].Reset();
@@ -466,7 +466,7 @@ namespace GameStateManagement
                         wppos = new Vector2(0f, 0f);
                         Lives[0]--;
 
-                        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[1], ref wppos);
+                        Mappa.Cell.RectToWorldC(Mappa.StartPosition[1], ref wppos);
                         Pl[0].Init(wppos);
 
                         Lap[0].Reset();
@@ -476,7 +476,7 @@ namespace GameStateManagement
                     {
                         wppos = new Vector2(0f, 0f);
                         Lives[1]--;
-                        Mappa.Cell.RectToWorldC(Mappa.StartPosizion[2], ref wppos);
+                        Mappa.Cell.RectToWorldC(Mappa.StartPosition[2], ref wppos);
                         Pl[1].Init(wppos);
                         Lap[1].Reset();
 

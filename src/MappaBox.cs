@@ -12,7 +12,7 @@ namespace GameStateManagement
         public GG.MapType[][] Box;
         public int[][] BoxI;
         public int WidthX, HeightY;
-        public Vector2[] StartPosizion;
+        public Vector2[] StartPosition;
         public Vector2[][] Lines;
         public int NumLines;
         RenderTarget2D TRender;
@@ -63,7 +63,7 @@ namespace GameStateManagement
             }
 
             // There are five start slots, one for each start code 1–5.
-            StartPosizion = new Vector2[5];
+            StartPosition = new Vector2[5];
             Lines = new Vector2[2][];
             for (int a = 0; a < 2; a++)
             {
@@ -449,7 +449,7 @@ namespace GameStateManagement
         {
             for (int a = 0; a < 5; a++)
             {
-                StartPosizion[a] = Vector2.Zero;
+                StartPosition[a] = Vector2.Zero;
             }
 
         }
@@ -484,11 +484,11 @@ namespace GameStateManagement
         /// <summary>
         /// Scans the loaded codes. Codes 1–5 set start positions at index code-1. Codes 7–30 set
         /// points of line 0 at index code-7, and codes 31–54 set points of line 1 at index code-31.
-        /// This must run after carica and before anything uses StartPosizion or Lines.
+        /// This must run after carica and before anything uses StartPosition or Lines.
         /// </summary>
         public void elabora(GG.GameQuadro sfidaT)
         {
-            int heighindex = 0;
+            int heightindex = 0;
             for (int a = 0; a < WidthX; a++)
             {
                 for (int b = 0; b < HeightY; b++)
@@ -504,30 +504,30 @@ namespace GameStateManagement
                     }
                     if ((int)Box[a][b] >= 1 & (int)Box[a][b] <= 5)
                     {
-                        StartPosizion[(int)Box[a][b] - 1].X = a;
-                        StartPosizion[(int)Box[a][b] - 1].Y = b;
+                        StartPosition[(int)Box[a][b] - 1].X = a;
+                        StartPosition[(int)Box[a][b] - 1].Y = b;
                     }
                     else
                         if ((int)Box[a][b] >= 7 & (int)Box[a][b] <= 30)
                     {
                         Lines[0][(int)Box[a][b] - 7].X = a;
                         Lines[0][(int)Box[a][b] - 7].Y = b;
-                        if ((int)Box[a][b] - 7 > heighindex) heighindex = (int)Box[a][b] - 7;
+                        if ((int)Box[a][b] - 7 > heightindex) heightindex = (int)Box[a][b] - 7;
                     }
                     else if ((int)Box[a][b] >= 31 & (int)Box[a][b] <= 54)
                     {
                         Lines[1][(int)Box[a][b] - 31].X = a;
                         Lines[1][(int)Box[a][b] - 31].Y = b;
-                        if ((int)Box[a][b] - 31 > heighindex) heighindex = (int)Box[a][b] - 31;
+                        if ((int)Box[a][b] - 31 > heightindex) heightindex = (int)Box[a][b] - 31;
                     }
-                    else NumLines = heighindex + 1;
+                    else NumLines = heightindex + 1;
                 }
             }
             // Without a first start cell, the player starts at the middle of the grid. A real
             // start at cell (0,0) is treated the same way as no start.
-            if (StartPosizion[0] == Vector2.Zero)
+            if (StartPosition[0] == Vector2.Zero)
             {
-                StartPosizion[0].X = WidthX / 2; StartPosizion[0].Y = HeightY / 2;
+                StartPosition[0].X = WidthX / 2; StartPosition[0].Y = HeightY / 2;
             }
         }
 
@@ -563,20 +563,20 @@ namespace GameStateManagement
         /// DrawColor, and the HalfVector4 at the same index is written. Unmatched colours and index
         /// 0 (transparent) leave the pixel unchanged.
         /// </summary>
-        public void MakeNorm(ref Texture2D dispacementMap, ref Texture2D norm)
+        public void MakeNorm(ref Texture2D displacementMap, ref Texture2D norm)
         {
             Vector2 loc = new Vector2(0, 0);
             int MWidthX = (int)GG.WorldSizePixel.X;
-            int MHeighY = (int)GG.WorldSizePixel.Y;
+            int MHeightY = (int)GG.WorldSizePixel.Y;
             Color[] Mappa = new Color[Cell.WidthX * Cell.HeightY];
             // The norm texture must be exactly Cell.WidthX by Cell.HeightY pixels, or GetData
             // fails on the size mismatch.
             norm.GetData<Color>(Mappa);
             Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4 Hpixel = new Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4(0, 0, 0, 0);
-            Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4[] Hcolor = new Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4[MWidthX * MHeighY];
+            Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4[] Hcolor = new Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4[MWidthX * MHeightY];
             for (int i = 0; i < MWidthX; i++)
             {
-                for (int j = 0; j < MHeighY; j++)
+                for (int j = 0; j < MHeightY; j++)
                 {
                     Hcolor[j * MWidthX + i] = Hpixel;
                 }
@@ -645,7 +645,7 @@ namespace GameStateManagement
                     }
                 }
             }
-            dispacementMap.SetData<Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4>(Hcolor);
+            displacementMap.SetData<Microsoft.Xna.Framework.Graphics.PackedVector.HalfVector4>(Hcolor);
         }
         /// <summary>
         /// Draws the map into an intermediate target, with the colour channel encoding the cell
@@ -661,7 +661,7 @@ namespace GameStateManagement
             Color DrawBGColor = new Color(255, 255, 255, 255);
             int BulSizeP = 18;
             int MWidthX = (int)GG.WorldSizePixel.X;
-            int MHeighY = (int)GG.WorldSizePixel.Y;
+            int MHeightY = (int)GG.WorldSizePixel.Y;
             if (TRender == null) TRender = new RenderTarget2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.Color, DepthFormat.None, 0, RenderTargetUsage.PreserveContents);
             device.SetRenderTarget(0, TRender);
             device.Clear(Color.Black);
@@ -781,9 +781,9 @@ namespace GameStateManagement
             DrawBGColor = Color.Black;
             DrawBGColor.G = 251;
             spriteBatch.Draw(bullet, new Rectangle(0, 0, MWidthX, BulSizeP), DrawBGColor);
-            spriteBatch.Draw(bullet, new Rectangle(0, MHeighY - BulSizeP, MWidthX, BulSizeP), DrawBGColor);
-            spriteBatch.Draw(bullet, new Rectangle(0, BulSizeP, BulSizeP, MHeighY - BulSizeP), DrawBGColor);
-            spriteBatch.Draw(bullet, new Rectangle(MWidthX - BulSizeP, BulSizeP, BulSizeP, MHeighY - BulSizeP), DrawBGColor);
+            spriteBatch.Draw(bullet, new Rectangle(0, MHeightY - BulSizeP, MWidthX, BulSizeP), DrawBGColor);
+            spriteBatch.Draw(bullet, new Rectangle(0, BulSizeP, BulSizeP, MHeightY - BulSizeP), DrawBGColor);
+            spriteBatch.Draw(bullet, new Rectangle(MWidthX - BulSizeP, BulSizeP, BulSizeP, MHeightY - BulSizeP), DrawBGColor);
             spriteBatch.End();
             // The render target must be unbound before GetTexture. Under XNA 3.1 its contents are
             // only readable after resolving.
@@ -822,7 +822,7 @@ namespace GameStateManagement
             bool cambiato, next;
             int StopCount,i,j,h;
             int MapWidth= (int)GG.MapSize.X;
-            int MapHeigth = (int)GG.MapSize.Y;
+            int MapHeight = (int)GG.MapSize.Y;
             Vector2 CurrentHex= Vector2.Zero, AdjHex = Vector2.Zero;
 
             StopCount = 1;
@@ -834,7 +834,7 @@ namespace GameStateManagement
                 cambiato = false;
                 for (i = 0; i < MapWidth; i++)
                 {
-                    for (j = 0; j < MapHeigth; j++)
+                    for (j = 0; j < MapHeight; j++)
                     {
                         CurrentHex.X = i;
                         CurrentHex.Y = j;
@@ -872,7 +872,7 @@ namespace GameStateManagement
                 cambiato = false;
                 for (i = 0; i < MapWidth; i++)
                 {
-                    for (j = 0; j < MapHeigth; j++)
+                    for (j = 0; j < MapHeight; j++)
                     {
                         CurrentHex.X = i;
                         CurrentHex.Y = j;
@@ -925,7 +925,7 @@ namespace GameStateManagement
             Color TriangleC1 = Color.Black, TriangleC2 = Color.Black, TriangleC3 = Color.Black;
             int BulSizeP = 18;
             int MWidthX = (int)GG.WorldSizePixel.X;
-            int MHeighY = (int)GG.WorldSizePixel.Y;
+            int MHeightY = (int)GG.WorldSizePixel.Y;
             int AdjV = 0, AdjVV = 0, StartI=0, CountI=0, ByCount=0;
 
             //prepara boxI
@@ -948,9 +948,9 @@ namespace GameStateManagement
             // StartI is still 0 here, so the frame is drawn in full green (255).
             TriangleC1.G = (byte)(255 - StartI * 2 * 2);
             spriteBatch.Draw(bullet, new Rectangle(0, 0, MWidthX, BulSizeP), TriangleC1);
-            spriteBatch.Draw(bullet, new Rectangle(0, MHeighY - BulSizeP, MWidthX, BulSizeP), TriangleC1);
-            spriteBatch.Draw(bullet, new Rectangle(0, BulSizeP, BulSizeP, MHeighY - BulSizeP), TriangleC1);
-            spriteBatch.Draw(bullet, new Rectangle(MWidthX - BulSizeP, BulSizeP, BulSizeP, MHeighY - BulSizeP), TriangleC1);
+            spriteBatch.Draw(bullet, new Rectangle(0, MHeightY - BulSizeP, MWidthX, BulSizeP), TriangleC1);
+            spriteBatch.Draw(bullet, new Rectangle(0, BulSizeP, BulSizeP, MHeightY - BulSizeP), TriangleC1);
+            spriteBatch.Draw(bullet, new Rectangle(MWidthX - BulSizeP, BulSizeP, BulSizeP, MHeightY - BulSizeP), TriangleC1);
             spriteBatch.End();
 
             primitiveBatch.Begin(PrimitiveType.TriangleList);
@@ -1101,7 +1101,7 @@ namespace GameStateManagement
                 Box[a] = null;
             }
             Box = null;
-            StartPosizion = null;
+            StartPosition = null;
             for (int a = 0; a < 2; a++)
             {
                 Lines[a] = null;

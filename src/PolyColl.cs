@@ -43,7 +43,7 @@ static public float CalculateMass(Vector2[] A, int Anum, float density)
     {
         Vector2 v0 = A[i];
         Vector2 v1 = A[j];
-        area += (float)Math.Abs(MM.Cross(v0, v1));
+        area += (float)Math.Abs(Matrix2x2.Cross(v0, v1));
     }
     // A two-vertex segment has no area, so it gets the same fixed mass as a point.
     if (Anum <= 2)
@@ -69,7 +69,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
     {
         Vector2 v0 = A[i];
         Vector2 v1 = A[j];
-        float w = (float)Math.Abs(MM.Cross(v0, v1));
+        float w = (float)Math.Abs(Matrix2x2.Cross(v0, v1));
         float rx = Vector2.Dot(v1, v1) + Vector2.Dot(v1, v0) + Vector2.Dot(v0, v0);
         ui += w * rx;
         ua += w;
@@ -85,10 +85,10 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
         {
             // axVertices needs 4 slots. The box is centred on the origin, as CalculateMass and
             // CalculateInertia expect.
-            MM.AssignVector(-width / 2, -height / 2, ref axVertices[0]);
-            MM.AssignVector(width / 2, -height / 2, ref axVertices[1]);
-            MM.AssignVector(width / 2, height / 2, ref axVertices[2]);
-            MM.AssignVector(-width / 2, height / 2, ref axVertices[3]);
+            Matrix2x2.AssignVector(-width / 2, -height / 2, ref axVertices[0]);
+            Matrix2x2.AssignVector(width / 2, -height / 2, ref axVertices[1]);
+            Matrix2x2.AssignVector(width / 2, height / 2, ref axVertices[2]);
+            Matrix2x2.AssignVector(-width / 2, height / 2, ref axVertices[3]);
         }
 //
         static public void BuildBlob(int iNumVertices, float radiusx, float radiusy,
@@ -102,7 +102,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             }
             else if (iNumVertices == 1)
             {
-                MM.AssignVector(0.0f, 0.0f, ref axVertices[0]);
+                Matrix2x2.AssignVector(0.0f, 0.0f, ref axVertices[0]);
             }
             else
             {
@@ -113,7 +113,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
                 for (int j = 0; j < iNumVertices; ++j)
                 {
                     tMin += tRange;
-                    MM.AssignVector((float)Math.Cos(tMin) * radiusx,
+                    Matrix2x2.AssignVector((float)Math.Cos(tMin) * radiusx,
                                     (float)Math.Sin(tMin) * radiusy,
                                     ref axVertices[j]);
                 }
@@ -141,7 +141,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
 
         static bool IntervalIntersect(ref Vector2[] A, int Anum,
                 ref Vector2[] B, int Bnum, ref Vector2 xAxis, ref Vector2 xOffset, ref Vector2 xVel,
-                ref MM xOrient, ref float taxis, float tmax)
+                ref Matrix2x2 xOrient, ref float taxis, float tmax)
         {
             float min0=0, max0=0;
             float min1=0, max1=0;
@@ -149,7 +149,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             Vector2 A_axis = Vector2.Zero;
             // A is projected in B's frame: the axis is turned into A's frame, and A's offset is
             // then added along it.
-            MM.Vector2CxMatrix(ref xAxis, ref xOrient, ref A_axis);
+            Matrix2x2.Vector2CxMatrix(ref xAxis, ref xOrient, ref A_axis);
             GetInterval(ref A, Anum, ref A_axis, ref min0, ref max0);
             GetInterval(ref B, Bnum, ref xAxis, ref min1, ref max1);
 
@@ -229,7 +229,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             // penetration.
             for (iAxis = 0; iAxis < iNumAxes; ++iAxis)
             {
-                float len = MM.Normalise(ref xAxis[iAxis]);
+                float len = Matrix2x2.Normalise(ref xAxis[iAxis]);
                 taxis[iAxis] /= len;
                 // iMinAxis == -1 forces the first axis to be taken, because t is still 0 and every
                 // depth is below it.
@@ -244,9 +244,9 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
         }
 
         static public bool Collide(ref Vector2[] A, int Anum, 
-                ref Vector2 PA, ref Vector2 VA, ref MM OA,
+                ref Vector2 PA, ref Vector2 VA, ref Matrix2x2 OA,
                 ref Vector2[] B, int Bnum,
-                ref Vector2 PB, ref Vector2 VB, ref MM OB,
+                ref Vector2 PB, ref Vector2 VB, ref Matrix2x2 OB,
                 ref Vector2 N, ref float t)
         {
             if ((A == null) || (B == null))
@@ -255,18 +255,18 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             if ((Anum < 2) && (Bnum < 2))
                 return false;
 
-            MM DestMatrix;
+            Matrix2x2 DestMatrix;
             // Everything is tested in B's local frame. A's position and velocity are taken
             // relative to B and rotated by OB.
-            MM.CrossMultiply(ref OA, ref OB, out DestMatrix);
+            Matrix2x2.CrossMultiply(ref OA, ref OB, out DestMatrix);
 
             Vector2 TA = Vector2.Zero;
             Vector2 d = PA - PB;
-            MM.Vector2CxMatrix(ref d, ref OB, ref TA);
+            Matrix2x2.Vector2CxMatrix(ref d, ref OB, ref TA);
 
             Vector2 TVA = Vector2.Zero;
             d = VA - VB;
-            MM.Vector2CxMatrix(ref d, ref OB, ref TVA);
+            Matrix2x2.Vector2CxMatrix(ref d, ref OB, ref TVA);
 
             // Holds at most 1 + Anum + Bnum + 2 axes, so Anum + Bnum must not exceed 61. On entry
             // t is the longest time to sweep; on exit it holds the contact time or depth.
@@ -278,7 +278,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             // Skips the sweep axis when the relative speed is near zero.
             if (tvaLenSq > 0.00001f)
             {
-                MM.AssignVector(-TVA.Y, TVA.X, ref axis[iNumAxes]);
+                Matrix2x2.AssignVector(-TVA.Y, TVA.X, ref axis[iNumAxes]);
 
                 if (IntervalIntersect(ref A, Anum, ref B, Bnum,
                                       ref axis[iNumAxes], ref TA, ref TVA,
@@ -299,8 +299,8 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
                     v0 = A[i0];
                     v1 = A[i1];
                     e0 = v1 - v0;
-                    MM.AssignVector(-e0.Y, e0.X, ref d);
-                    MM.Vector2xxMatrix(ref d, ref DestMatrix, ref axis[iNumAxes]);
+                    Matrix2x2.AssignVector(-e0.Y, e0.X, ref d);
+                    Matrix2x2.Vector2xxMatrix(ref d, ref DestMatrix, ref axis[iNumAxes]);
                     
                     if (IntervalIntersect(ref A, Anum, ref B, Bnum, 
                             ref axis[iNumAxes], ref TA, ref TVA, ref DestMatrix, 
@@ -319,7 +319,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
                     v0 = B[i0];
                     v1 = B[i1];
                     e0 = v1 - v0;
-                    MM.AssignVector(-e0.Y, e0.X, ref axis[iNumAxes]);
+                    Matrix2x2.AssignVector(-e0.Y, e0.X, ref axis[iNumAxes]);
 
                     if (IntervalIntersect(ref A, Anum, ref B, Bnum,
                             ref axis[iNumAxes], ref TA, ref TVA, ref DestMatrix, 
@@ -345,7 +345,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
             if (Anum == 2)
             {
                 e0 = A[1] - A[0];
-                MM.Vector2xxMatrix(ref e0, ref DestMatrix, ref axis[iNumAxes]);
+                Matrix2x2.Vector2xxMatrix(ref e0, ref DestMatrix, ref axis[iNumAxes]);
                 if (IntervalIntersect(ref A, Anum, ref B, Bnum, ref axis[iNumAxes],
                                       ref TA, ref TVA, ref DestMatrix, 
                                       ref taxis[iNumAxes], t) == false)
@@ -364,15 +364,15 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
                 N = -N;
 
             // Returns N in world orientation.
-            MM.Vector2xxMatrix(ref N, ref OB, ref d);
+            Matrix2x2.Vector2xxMatrix(ref N, ref OB, ref d);
             N = d;
         return true;
         }
 
         static public bool FindContacts(ref Vector2[] A, int Anum,                      
-                ref Vector2 PA, ref Vector2 VA, ref MM OA,
+                ref Vector2 PA, ref Vector2 VA, ref Matrix2x2 OA,
                 ref Vector2[] B, int Bnum, 
-                ref Vector2 PB, ref Vector2 VB, ref MM OB,
+                ref Vector2 PB, ref Vector2 VB, ref Matrix2x2 OB,
                 ref Vector2 N, float t, ref Vector2[] CA, ref Vector2[] CB, ref int Cnum)
         {
             Vector2[] SA = new Vector2[4];
@@ -422,14 +422,14 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
         static private Vector2 Transform(ref Vector2 Vertex,
                                          ref Vector2 P, 
                                          ref Vector2 V, 
-                                         ref MM xOrient,
+                                         ref Matrix2x2 xOrient,
                                          float t)
         {
             // Velocity is applied only for positive t. A negative t is a penetration depth, so the
             // current position is used.
             Vector2 transOut = Vector2.Zero;
             
-            MM.Vector2xxMatrix(ref Vertex, ref xOrient, ref transOut);
+            Matrix2x2.Vector2xxMatrix(ref Vertex, ref xOrient, ref transOut);
             
             transOut += P;
 
@@ -442,7 +442,7 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
         
         // Find distance_max on direction_axis
         static private int FindSupportPoints(ref Vector2 N, float t,
-            ref Vector2[] A, int Anum, ref Vector2 PA, ref Vector2 VA, ref MM OA,
+            ref Vector2[] A, int Anum, ref Vector2 PA, ref Vector2 VA, ref Matrix2x2 OA,
             ref Vector2[] S)
         {
             // Transform N (N world) to A Body
@@ -450,7 +450,7 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
             // Keeps vertices within 0.001 of the minimum projection along N. If more than two
             // qualify, the two with extreme projections along the perpendicular r are kept. At
             // most 2 points are returned, and 1 to 64 vertices are required.
-            MM.Vector2CxMatrix(ref N, ref OA, ref Ndir);
+            Matrix2x2.Vector2CxMatrix(ref N, ref OA, ref Ndir);
 
             // Find projection on axis
             float[] taxis = new float[64];
@@ -471,7 +471,7 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
             float[] Sproj = new float[2];
             bool Sswap = false;
             Vector2 r = Vector2.Zero;
-            MM.AssignVector(-Ndir.Y, Ndir.X, ref r);
+            Matrix2x2.AssignVector(-Ndir.Y, Ndir.X, ref r);
 
             for (Anum_i = 0; Anum_i < Anum; ++Anum_i)
             {
@@ -539,7 +539,7 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
             }
 
             Vector2 NP = Vector2.Zero;
-            MM.AssignVector(-N.Y, N.X, ref NP);
+            Matrix2x2.AssignVector(-N.Y, N.X, ref NP);
 
             // Compute the projection intervals
             float min0 = Vector2.Dot(S0[0], NP);
@@ -658,7 +658,7 @@ static bool ProjectPointOnSegment(ref Vector2 V, ref Vector2 A, ref Vector2 B,
 
                 v2 = v1 - v0;
                 Vector2 xAxis = Vector2.Zero;
-                MM.AssignVector(v2.Y, -v2.X, ref xAxis);
+                Matrix2x2.AssignVector(v2.Y, -v2.X, ref xAxis);
 
                 // This is the vertex relative to the segment start. A negative Vv0 means the start
                 // lies outside this edge.

@@ -292,7 +292,7 @@ namespace GameStateManagement
             {
                 Microsoft.Xna.Framework.Vector2 v1 = A[i1];
                 Microsoft.Xna.Framework.Vector2 v2 = A[i2];
-                area += (float)Math.Abs(MM.Cross(v1, v2));
+                area += (float)Math.Abs(Matrix2x2.Cross(v1, v2));
             }
             // Two vertices have no area, so 10·0.5·density gives the same 5·density as the case
             // above.
@@ -318,7 +318,7 @@ namespace GameStateManagement
             {
                 Microsoft.Xna.Framework.Vector2 xP0 = A[i1];
                 Microsoft.Xna.Framework.Vector2 xP1 = A[i2];
-                float D = (float)Math.Abs(MM.Cross(xP0, xP1));
+                float D = (float)Math.Abs(Matrix2x2.Cross(xP0, xP1));
                 float A1 =  Microsoft.Xna.Framework.Vector2.Dot(xP1, xP1)
                           + Microsoft.Xna.Framework.Vector2.Dot(xP1, xP0)
                           + Microsoft.Xna.Framework.Vector2.Dot(xP0, xP0);
@@ -715,7 +715,7 @@ namespace GameStateManagement
             Vector2 XPos = new Vector2();
            
             int Hexcol = 0;
-            bool Collition = false;
+            bool collision = false;
 
             AzzeraColHex();
 
@@ -723,33 +723,33 @@ namespace GameStateManagement
             {
                 if (Mappa.CollisionHex(CurrVert[0], NewVert[0], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(CurrVert[1], NewVert[1], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(CurrVert[2], NewVert[2], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
 
                 if (Mappa.CollisionHex(NewVert[0], NewVert[1], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[1], NewVert[2], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[2], NewVert[0], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
 
@@ -757,58 +757,58 @@ namespace GameStateManagement
                 // whichever end CollisionHex begins from.
                 if (Mappa.CollisionHex(NewVert[0], CurrVert[0], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[1], CurrVert[1], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[2], CurrVert[2], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
 
                 if (Mappa.CollisionHex(NewVert[1], NewVert[0], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[2], NewVert[1], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
                 if (Mappa.CollisionHex(NewVert[0], NewVert[2], ref XPos))
                 {
-                    Collition = true;
+                    collision = true;
                     Hexcol = InsertColHex(XPos, Hexcol);
                 }
 
-                if (Collition)
+                if (collision)
                 {
                     // Two passes: first with half dt, then with full dt. Each pass recomputes the
                     // vertices, so the second pass starts from the corrected position.
                     for (int i = 0; i < Hexcol; i++)
                     {
-                        ResolveCollition(HexCol[i],dt/2.0f);
+                        ResolveCollision(HexCol[i],dt/2.0f);
                     }
                     for (int i = 0; i < Hexcol; i++)
                     {
-                        ResolveCollition(HexCol[i],dt);
+                        ResolveCollision(HexCol[i],dt);
                     }
                 }
             }
     
-            return Collition;
+            return collision;
         }
         /// <summary>
         /// Risolve collisione con l'esagono
         /// </summary>
         /// <param name="Hex"></param>
-        private void ResolveCollition(Vector2 Hex, float dt)
+        private void ResolveCollision(Vector2 Hex, float dt)
         {
             // Moves the single shared GG.BodyHex to the centre of this cell before colliding. It
             // is overwritten for every cell.
@@ -830,7 +830,7 @@ namespace GameStateManagement
         /// Risolve collisione con la nave
         /// </summary>
         /// <param name="SH"></param>
-        private void ResolveCollitionShip(ref Ship SH, float dt)
+        private void ResolveCollisionShip(ref Ship SH, float dt)
         {
 
             BC.Collide(ref SH.BC,dt);
@@ -928,49 +928,49 @@ namespace GameStateManagement
 
             if (Cell.Intersect(CrashVert[0], CrashVert[1], S1.CurrVert[0], S1.CurrVert[1], ref XPos))
             {
-                ResolveCollitionShip(ref S1,dt);
+                ResolveCollisionShip(ref S1,dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[0], CrashVert[1], S1.CurrVert[1], S1.CurrVert[2], ref XPos)) 
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[0], CrashVert[1], S1.CurrVert[2], S1.CurrVert[0], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
 
             else if (Cell.Intersect(CrashVert[1], CrashVert[2], S1.CurrVert[0], S1.CurrVert[1], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[1], CrashVert[2], S1.CurrVert[1], S1.CurrVert[2], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[1], CrashVert[2], S1.CurrVert[2], S1.CurrVert[0], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
 
             else if (Cell.Intersect(CrashVert[2], CrashVert[0], S1.CurrVert[0], S1.CurrVert[1], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[2], CrashVert[0], S1.CurrVert[1], S1.CurrVert[2], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
             else if (Cell.Intersect(CrashVert[2], CrashVert[0], S1.CurrVert[2], S1.CurrVert[0], ref XPos))
             {
-                ResolveCollitionShip(ref S1, dt);
+                ResolveCollisionShip(ref S1, dt);
                 return true;
             }
 

@@ -16,7 +16,7 @@ namespace GameStateManagement {
 		/// <summary>
 		/// Fills displacementMap from the norm texture through the MappaBox.
 		/// </summary>
-		private void MakedispacementMap() {
+		private void MakeDisplacementMap() {
 			// The displacement map covers the whole world at one texel per world pixel, so the
 			// Physic pass can look it up by world position.
 			displacementMap = new Texture2D(device, (int)GG.WorldSizePixel.X, (int)GG.WorldSizePixel.Y, false, SurfaceFormat.HalfVector4);
@@ -111,7 +111,7 @@ namespace GameStateManagement {
 			velT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, false, SurfaceFormat.Vector2);
 			livesT4 = new Texture2D(device, GG.BSL, GG.BME*GG.RE_E, false, SurfaceFormat.Vector2);
 
-			MakedispacementMap();
+			MakeDisplacementMap();
 			// create particle texture coordinate data
 			VertexPos[] particles = new VertexPos[particleCountW * particleCountH];
 			Random rand = GG.Rand;
@@ -281,7 +281,7 @@ namespace GameStateManagement {
 			bX = SPos1;
 			EPos1 /= N;
 
-			float min = 0f, midle = 50f, ExpSmall = 100f, big = 150f;
+			float min = 0f, middle = 50f, ExpSmall = 100f, big = 150f;
 			float rMaxLive = maxLive - minLive;
 			float rdir = 2.0f * GG.DD;
 			float speed = GG.DPS + GG.DMS;
@@ -371,7 +371,7 @@ namespace GameStateManagement {
 						bV.Y = -(float)Math.Cos(sDir) * sSpeed;
 
 						int ind = j * GG.BSL + i;
-						DataLives3[ind].X = 0 + midle; DataLives3[ind].Y = sLive + midle; DataPos3[ind].X = bX.X; DataPos3[ind].Y = bX.Y; DataVel3[ind].X = bV.X; DataVel3[ind].Y = bV.Y;
+						DataLives3[ind].X = 0 + middle; DataLives3[ind].Y = sLive + middle; DataPos3[ind].X = bX.X; DataPos3[ind].Y = bX.Y; DataVel3[ind].X = bV.X; DataVel3[ind].Y = bV.Y;
 					}
 				}
 			}
@@ -609,7 +609,7 @@ namespace GameStateManagement {
 		}
 		#endregion
 
-		#region Udate / Render
+		#region Update / Render
 		/// <summary>
 		/// Ship edges and friction must be set before DoPhysic, because the Physic pass reads them
 		/// from the effect while it integrates every particle.

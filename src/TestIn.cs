@@ -17,7 +17,7 @@ namespace GameStateManagement
         /// Must equal Letters.Length: 1 + 26 + 10 = 37. Up and Dw wrap on this value.
         /// </summary>
         public int NumLetter = 37;
-        public int InpuntLenght = 15;
+        public int InputLength = 15;
 
         string testo = "";
         int cursor = 0;
@@ -45,9 +45,9 @@ namespace GameStateManagement
         public TestIn(SpriteFont gFont, int lung)
         {
             numFont = gFont;
-            InpuntLenght = lung;
-            let = new int[InpuntLenght];
-            for (int i = 0; i < InpuntLenght; i++)
+            InputLength = lung;
+            let = new int[InputLength];
+            for (int i = 0; i < InputLength; i++)
             {
                 let[i] = 0;
             }
@@ -63,12 +63,12 @@ namespace GameStateManagement
         public void Destra()
         {
             cursor++;
-            if (cursor == InpuntLenght) cursor = 0;
+            if (cursor == InputLength) cursor = 0;
         }
         public void Sinistra()
         {
             cursor--;
-            if (cursor < 0) cursor = InpuntLenght-1;
+            if (cursor < 0) cursor = InputLength-1;
         }
         /// <summary>
         /// Cycles the letter under the cursor: 36 wraps to 0 and 0 down to 36.
@@ -105,12 +105,12 @@ namespace GameStateManagement
 
         /// <summary>
         /// Builds the name with a space for index 0 instead of the "_" shown on screen. Trailing
-        /// blanks are kept, so the length is always InpuntLenght.
+        /// blanks are kept, so the length is always InputLength.
         /// </summary>
         public void GetTest(ref string TT)
         {
             testo ="";
-            for (int i = 0; i < InpuntLenght; i++)
+            for (int i = 0; i < InputLength; i++)
             {
                 if (let[i] == 0)
                 {
@@ -125,11 +125,11 @@ namespace GameStateManagement
             TT =  testo;
         }
         /// <summary>
-        /// TT must have at least InpuntLenght entries. Raw indices are copied, not characters.
+        /// TT must have at least InputLength entries. Raw indices are copied, not characters.
         /// </summary>
         public void GetTestInt(ref uint[] TT)
         {
-            for (int i = 0; i < InpuntLenght; i++)
+            for (int i = 0; i < InputLength; i++)
             {
                 TT[i] = (uint)(let[i]);
             }
@@ -146,7 +146,7 @@ namespace GameStateManagement
             string ss;
             // The row starts at x = 365 with one slot every 35 units, e.g. 15 slots end at 365 +
             // 14·35 = 855. The slot under the cursor blinks every 0.7 s.
-            for (int i = 0; i < InpuntLenght; i++)
+            for (int i = 0; i < InputLength; i++)
             {
                 ss = Letters[let[i]];
                 pos.X = 365 + i * 35;

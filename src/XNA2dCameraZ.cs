@@ -246,8 +246,8 @@ namespace GameStateManagement
 
                 // The visible size comes from the viewport divided by zoom. Example: an 800 wide
                 // viewport at zoom 2 shows 400 world units.
-                visibleArea.Width = Vport.X / (float)Zoom.X;
-                visibleArea.Height = Vport.Y / (float)Zoom.Y;
+                visibleArea.Width = Vport.X / Zoom.X;
+                visibleArea.Height = Vport.Y / Zoom.Y;
                 visibleArea.X = (Wwidth - visibleArea.Width) / 2;
                 visibleArea.Y = (Wheight - visibleArea.Height) / 2;
 

@@ -58,9 +58,9 @@ namespace GameStateManagement.Tests
             Assert.IsType<StartMenuScreen>(game.Top);
             MappaBox map = Field<MappaBox>("Mappa");
             Vector2 start = Vector2.Zero;
-            map.Cell.RectToWorldC(map.StartPosizion[3], ref start);
+            map.Cell.RectToWorldC(map.StartPosition[3], ref start);
             Assert.Equal(start, Ship(0).StartPos);
-            map.Cell.RectToWorldC(map.StartPosizion[4], ref start);
+            map.Cell.RectToWorldC(map.StartPosition[4], ref start);
             Assert.Equal(start, Ship(1).StartPos);
             Assert.Equal(3, Lives(0));
             Assert.Equal(3, Lives(1));

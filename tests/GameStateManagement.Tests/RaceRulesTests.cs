@@ -99,7 +99,7 @@ namespace GameStateManagement.Tests
             MappaBox map = new MappaBox(GG.MapSize, GG.Lato);
             map.carica("mappaL1Race");
             map.elabora(GG.GameQuadro.Race);
-            Assert.Equal(new Vector2(55, 65), map.StartPosizion[0]);
+            Assert.Equal(new Vector2(55, 65), map.StartPosition[0]);
             Assert.Equal(4, map.NumLines);
 
             Vector2 cross = Vector2.Zero, bounce = Vector2.Zero, hex = Vector2.Zero;

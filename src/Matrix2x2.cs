@@ -10,12 +10,12 @@ namespace GameStateManagement
     /// A value type holding a 2x2 matrix as four floats named by row then column; the static
     /// helpers take ref arguments so the struct is not copied on each call.
     /// </summary>
-    public struct MM
+    public struct Matrix2x2
     {
 
         #region Time Saving Static's
 
-        static MM _identity;
+        static Matrix2x2 _identity;
         #endregion
 
         #region Operators and Methods
@@ -41,15 +41,15 @@ namespace GameStateManagement
         public float M22;
 
 
-        static MM()
+        static Matrix2x2()
         {
             // Built once in the static constructor so Identity hands back a copy of a ready value
             // instead of building a new one each time.
-            _identity = new MM((float)1, (float)0, (float)0, (float)1);
+            _identity = new Matrix2x2(1, 0, 0, 1);
 
         }
 
-        public MM(float m11, float m12, float m21, float m22)
+        public Matrix2x2(float m11, float m12, float m21, float m22)
         {
             this.M11 = m11;
             this.M12 = m12;
@@ -61,7 +61,7 @@ namespace GameStateManagement
         /// Standard counter-clockwise rotation matrix for an angle in radians; angle 0 gives the
         /// identity, and angle pi/2 gives M11 = 0, M12 = -1, M21 = 1, M22 = 0.
         /// </summary>
-        public MM(float angle)
+        public Matrix2x2(float angle)
         {
             float cosangle = (float)Math.Cos(angle);
             float sinangle = (float)Math.Sin(angle);
@@ -76,7 +76,7 @@ namespace GameStateManagement
         /// <summary>
         /// Returns the static identity matrix, ones on the main diagonal, for identity calculations.
         /// </summary>
-        public static MM Identity
+        public static Matrix2x2 Identity
         {
             get
             {
@@ -87,140 +87,140 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// Transposes a single MM.
+        /// Transposes a single Matrix2x2.
         /// </summary>
-        /// <param name="MM"></param>
+        /// <param name="matrix"></param>
         /// <param name="result"></param>
-        public static void Transpose(ref MM MM, out MM result)
+        public static void Transpose(ref Matrix2x2 matrix, out Matrix2x2 result)
         {
 
             // Every field of result is assigned because it is an out parameter; the diagonal is
             // copied and the two off-diagonal values swap.
-            result.M11 = MM.M11;
-            result.M12 = MM.M21;
-            result.M21 = MM.M12;
-            result.M22 = MM.M22;
+            result.M11 = matrix.M11;
+            result.M12 = matrix.M21;
+            result.M21 = matrix.M12;
+            result.M22 = matrix.M22;
         }
 
         /// <summary>
-        /// Calculates the vector result of 2 source MMs.
+        /// Calculates the vector result of 2 source matrices.
         /// </summary>
-        /// <param name="MM1"></param>
-        /// <param name="MM2"></param>
+        /// <param name="matrix1"></param>
+        /// <param name="matrix2"></param>
         /// <param name="result"></param>
-        public static void Multiply(ref MM MM1, ref MM MM2, out MM result)
+        public static void Multiply(ref Matrix2x2 matrix1, ref Matrix2x2 matrix2, out Matrix2x2 result)
         {
 
-            // Ordinary row-by-column product MM1 x MM2; the order matters, so swapping the
+            // Ordinary row-by-column product matrix1 x matrix2; the order matters, so swapping the
             // arguments gives a different result unless the matrices commute.
-            result.M11 = MM1.M11 * MM2.M11 + MM1.M12 * MM2.M21;
-            result.M21 = MM1.M21 * MM2.M11 + MM1.M22 * MM2.M21;
-            result.M12 = MM1.M11 * MM2.M12 + MM1.M12 * MM2.M22;
-            result.M22 = MM1.M21 * MM2.M12 + MM1.M22 * MM2.M22;
+            result.M11 = matrix1.M11 * matrix2.M11 + matrix1.M12 * matrix2.M21;
+            result.M21 = matrix1.M21 * matrix2.M11 + matrix1.M22 * matrix2.M21;
+            result.M12 = matrix1.M11 * matrix2.M12 + matrix1.M12 * matrix2.M22;
+            result.M22 = matrix1.M21 * matrix2.M12 + matrix1.M22 * matrix2.M22;
         }
 
         /// <summary>
-        /// Calculates the vector result of 2 non-opposite source MMs.
+        /// Calculates the vector result of 2 non-opposite source matrices.
         /// </summary>
-        /// <param name="MM1"></param>
-        /// <param name="MM2"></param>
+        /// <param name="matrix1"></param>
+        /// <param name="matrix2"></param>
         /// <param name="result"></param>
-        public static void CrossMultiply(ref MM MM1, ref MM MM2, out MM result)
+        public static void CrossMultiply(ref Matrix2x2 matrix1, ref Matrix2x2 matrix2, out Matrix2x2 result)
         {
-            // Multiplies MM1 by the transpose of MM2, since MM2 is read by rows here; for a
-            // rotation matrix this gives MM1 times the inverse rotation.
-            result.M11 = MM1.M11 * MM2.M11 + MM1.M12 * MM2.M12;
-            result.M21 = MM1.M21 * MM2.M11 + MM1.M22 * MM2.M12;
-            result.M12 = MM1.M11 * MM2.M21 + MM1.M12 * MM2.M22;
-            result.M22 = MM1.M21 * MM2.M21 + MM1.M22 * MM2.M22;
+            // Multiplies matrix1 by the transpose of matrix2, since matrix2 is read by rows here; for a
+            // rotation matrix this gives matrix1 times the inverse rotation.
+            result.M11 = matrix1.M11 * matrix2.M11 + matrix1.M12 * matrix2.M12;
+            result.M21 = matrix1.M21 * matrix2.M11 + matrix1.M22 * matrix2.M12;
+            result.M12 = matrix1.M11 * matrix2.M21 + matrix1.M12 * matrix2.M22;
+            result.M22 = matrix1.M21 * matrix2.M21 + matrix1.M22 * matrix2.M22;
         }
 
         /// <summary>
-        /// Adds 2 source MMs.
+        /// Adds 2 source matrices.
         /// </summary>
-        /// <param name="MM1"></param>
-        /// <param name="MM2"></param>
+        /// <param name="matrix1"></param>
+        /// <param name="matrix2"></param>
         /// <param name="result"></param>
-        public static void Add(ref MM MM1, ref MM MM2, out MM result)
+        public static void Add(ref Matrix2x2 matrix1, ref Matrix2x2 matrix2, out Matrix2x2 result)
         {
 
-            result.M11 = MM1.M11 + MM2.M11;
-            result.M21 = MM1.M21 + MM2.M21;
-            result.M12 = MM1.M12 + MM2.M12;
-            result.M22 = MM1.M22 + MM2.M22;
+            result.M11 = matrix1.M11 + matrix2.M11;
+            result.M21 = matrix1.M21 + matrix2.M21;
+            result.M12 = matrix1.M12 + matrix2.M12;
+            result.M22 = matrix1.M22 + matrix2.M22;
         }
 
         /// <summary>
-        /// Scale a MM by a single float value.
+        /// Scale a matrix by a single float value.
         /// </summary>
-        /// <param name="MM1"></param>
+        /// <param name="matrix1"></param>
         /// <param name="value"></param>
         /// <param name="result"></param>
-        public static void Multiply(ref MM MM1, float value, out MM result)
+        public static void Multiply(ref Matrix2x2 matrix1, float value, out Matrix2x2 result)
         {
-            result.M11 = MM1.M11 * value;
-            result.M21 = MM1.M21 * value;
-            result.M12 = MM1.M12 * value;
-            result.M22 = MM1.M22 * value;
+            result.M11 = matrix1.M11 * value;
+            result.M21 = matrix1.M21 * value;
+            result.M12 = matrix1.M12 * value;
+            result.M22 = matrix1.M22 * value;
         }
 
         /// <summary>
-        /// Multiply a Vector2 by a MM.
+        /// Multiply a Vector2 by a matrix.
         /// </summary>
-        /// <param name="MM"></param>
+        /// <param name="matrix"></param>
         /// <param name="Vector"></param>
         /// <param name="result"></param>
-        public static void Multiply(ref MM MM, ref Vector2 Vector, ref Vector2 result)
+        public static void Multiply(ref Matrix2x2 matrix, ref Vector2 Vector, ref Vector2 result)
         {
             // Treats Vector as a row vector on the left, so this equals Vector2CxMatrix; with a
             // rotation matrix it turns the vector the opposite way to Vector2xxMatrix.
-            result.X = MM.M11 * Vector.X + MM.M21 * Vector.Y;
-            result.Y = MM.M12 * Vector.X + MM.M22 * Vector.Y;
+            result.X = matrix.M11 * Vector.X + matrix.M21 * Vector.Y;
+            result.Y = matrix.M12 * Vector.X + matrix.M22 * Vector.Y;
         }
 
         #endregion
 
-        #region Vector2+x+x+x+x+MM
+        #region Vector2+x+x+x+x+Matrix2x2
         /// <summary>
-        /// My Vector2 x MM based on OpenGL colum major ordering. In standard vector based MultiPlying order, between VECTOR and MM, the VECTOR is the equivilent of a double dimension matrix column instead off the expected row vector.
+        /// My Vector2 x Matrix2x2 based on OpenGL colum major ordering. In standard vector based MultiPlying order, between VECTOR and Matrix2x2, the VECTOR is the equivilent of a double dimension matrix column instead off the expected row vector.
         /// It is debatable which is right. But as Vector2.Transorm uses Row Vector based multiplcation, I've stuck to it for sake of interchangeable standards.
-        /// Why on Earth was this done I hear you cry and ask. xD! There is a list of downsides, including MM classes needing to be incompatible with  different matrix class types, including nesting within themselves.
+        /// Why on Earth was this done I hear you cry and ask. xD! There is a list of downsides, including Matrix2x2 classes needing to be incompatible with  different matrix class types, including nesting within themselves.
         /// However there is an upside as well. Any predefined matrix gets built as a row vector type structure and as is the industry standard.
         /// Then if you want the transposed Matrix to multiply by a Vector2 array as column vectors do this calculation to work out all the vector values.
-        /// Vector1[value] x MM(x,y)
+        /// Vector1[value] x Matrix2x2(x,y)
         /// in shape = [1]x[value],[1x2]x[2x2]
-        /// The MM would be declared something like (x.a,x.b,x.c,x.d)
-        /// This would equal an MM written below
+        /// The Matrix2x2 would be declared something like (x.a,x.b,x.c,x.d)
+        /// This would equal a matrix written below
         /// x.y
         /// a b
         /// c d
         /// </summary>
         /// <param name="Vector1"></param>
-        /// <param name="MM1"></param>
+        /// <param name="matrix1"></param>
         /// <param name="result"></param>
-        public static void Vector2CxMatrix(ref Vector2 Vector1, ref MM MM1, ref Vector2 result)
+        public static void Vector2CxMatrix(ref Vector2 Vector1, ref Matrix2x2 matrix1, ref Vector2 result)
         {
             // Row vector times matrix: X uses column one (M11, M21) and Y uses column two (M12,
             // M22). Example: (1,0) times the pi/2 rotation gives (0,-1).
-            result.X = Vector1.X * MM1.M11 + Vector1.Y * MM1.M21;
-            result.Y = Vector1.X * MM1.M12 + Vector1.Y * MM1.M22;
+            result.X = Vector1.X * matrix1.M11 + Vector1.Y * matrix1.M21;
+            result.Y = Vector1.X * matrix1.M12 + Vector1.Y * matrix1.M22;
         }
         #endregion
 
         #region Vector2xxMatrix
 
         /// <summary>
-        /// Multiply a Vector2 by a standard MM expressed as in language.
+        /// Multiply a Vector2 by a standard Matrix2x2 expressed as in language.
         /// </summary>
         /// <param name="Vector1"></param>
-        /// <param name="MM1"></param>
+        /// <param name="matrix1"></param>
         /// <param name="result"></param>
-        public static void Vector2xxMatrix(ref Vector2 Vector1, ref MM MM1, ref Vector2 result)
+        public static void Vector2xxMatrix(ref Vector2 Vector1, ref Matrix2x2 matrix1, ref Vector2 result)
         {
             // Matrix times column vector: X uses row one (M11, M12). Example: (1,0) with the pi/2
             // rotation gives (0,1), a counter-clockwise turn.
-            result.X = Vector1.X * MM1.M11 + Vector1.Y * MM1.M12;
-            result.Y = Vector1.X * MM1.M21 + Vector1.Y * MM1.M22;
+            result.X = Vector1.X * matrix1.M11 + Vector1.Y * matrix1.M12;
+            result.Y = Vector1.X * matrix1.M21 + Vector1.Y * matrix1.M22;
         }
 
         #endregion
@@ -260,15 +260,13 @@ namespace GameStateManagement
             // returned unchanged instead.
             if (value.Length() == 0f)
             {
-                Vector2 zeroVector = Vector2.Zero;
-                return zeroVector;
+                return Vector2.Zero;
             }
 
             else
             {
                 value.Normalize();
-                Vector2 returnVector = value;
-                return returnVector;
+                return value;
             }
         }
 
