@@ -149,8 +149,8 @@ namespace GameStateManagement
                         // seconds. It is placed anywhere within the buffer.
                         GG.wavedt = (float)(0.5 + GG.Rand.NextDouble() * 0);
                         GG.Dowave = true;
-                        GG.wavpos.X = (float)((float)0 + GG.Rand.NextDouble() * ((int)GG.BufferSize.X - (float)0));
-                        GG.wavpos.Y = (float)((float)0 + GG.Rand.NextDouble() * ((int)GG.BufferSize.Y - (float)0));
+                        GG.wavpos.X = (float)(GG.Rand.NextDouble() * (int)GG.BufferSize.X);
+                        GG.wavpos.Y = (float)(GG.Rand.NextDouble() * (int)GG.BufferSize.Y);
                     }
                 }
             }

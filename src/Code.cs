@@ -53,25 +53,25 @@ namespace GameStateManagement
         uint M_tt = 7;
         uint NC = 37;
         uint[] Level = {
-         (uint)0, (uint)119304647, (uint)238609294, (uint)357913941, (uint)477218588, (uint)596523236, (uint)715827883, (uint)835132530,
-         (uint)954437177, (uint)1073741824, (uint)1193046471, (uint)1312351118, (uint)1431655765, (uint)1550960412, (uint)1670265060, (uint)1789569707,
-         (uint)1908874354, (uint)2028179001, (uint)2147483648, (uint)2266788295, (uint)2386092942, (uint)2505397589, (uint)2624702236, (uint)2744006884,
-         (uint)2863311531, (uint)2982616178, (uint)3101920825, (uint)3221225472, (uint)3340530119, (uint)3459834766, (uint)3579139413, (uint)3698444060,
-         (uint)3817748708, (uint)3937053355, (uint)4056358002, (uint)4175662649, (uint)4294967295
+         0, 119304647, 238609294, 357913941, 477218588, 596523236, 715827883, 835132530,
+         954437177, 1073741824, 1193046471, 1312351118, 1431655765, 1550960412, 1670265060, 1789569707,
+         1908874354, 2028179001, 2147483648, 2266788295, 2386092942, 2505397589, 2624702236, 2744006884,
+         2863311531, 2982616178, 3101920825, 3221225472, 3340530119, 3459834766, 3579139413, 3698444060,
+         3817748708, 3937053355, 4056358002, 4175662649, 4294967295
         };
 
         uint[] x = {
-            (uint)2515684779, (uint)191386133, (uint)3882666727, (uint)2940125753, (uint)1902095651, (uint)614830253, (uint)1776596463, (uint)3208995137,
-            (uint)2528910203, (uint)2814244901, (uint)3252581815, (uint)2287512009, (uint)766015123, (uint)3059218909, (uint)4292643487, (uint)2166479473,
-            (uint)2340568779, (uint)2287797749, (uint)1310772551, (uint)1520096729, (uint)1361841155, (uint)3934616781, (uint)1287770895, (uint)2291247265,
-            (uint)2797054683
+            2515684779, 191386133, 3882666727, 2940125753, 1902095651, 614830253, 1776596463, 3208995137,
+            2528910203, 2814244901, 3252581815, 2287512009, 766015123, 3059218909, 4292643487, 2166479473,
+            2340568779, 2287797749, 1310772551, 1520096729, 1361841155, 3934616781, 1287770895, 2291247265,
+            2797054683
          };
 
         uint[] xo = {
-            (uint)2515684779, (uint)191386133, (uint)3882666727, (uint)2940125753, (uint)1902095651, (uint)614830253, (uint)1776596463, (uint)3208995137,
-            (uint)2528910203, (uint)2814244901, (uint)3252581815, (uint)2287512009, (uint)766015123, (uint)3059218909, (uint)4292643487, (uint)2166479473,
-            (uint)2340568779, (uint)2287797749, (uint)1310772551, (uint)1520096729, (uint)1361841155, (uint)3934616781, (uint)1287770895, (uint)2291247265,
-            (uint)2797054683
+            2515684779, 191386133, 3882666727, 2940125753, 1902095651, 614830253, 1776596463, 3208995137,
+            2528910203, 2814244901, 3252581815, 2287512009, 766015123, 3059218909, 4292643487, 2166479473,
+            2340568779, 2287797749, 1310772551, 1520096729, 1361841155, 3934616781, 1287770895, 2291247265,
+            2797054683
          };
 
         /// <summary>
@@ -98,20 +98,20 @@ namespace GameStateManagement
         public Code()
         {
            // Indexed by the low bit of a word.
-           mag01= new uint[]{(uint)0, (uint)0x8ebfd028};    //magic vector, a=0x8ebfd028
+           mag01= new uint[]{0, 0x8ebfd028};    //magic vector, a=0x8ebfd028
 
 
            for (int i = 0; i < 15; i++) 
            { 
-               NICK[i] = (uint)0; 
+               NICK[i] = 0; 
            }
            for (int i = 0; i < 8; i++)
            { 
-               TIME[i] = (uint)0;
+               TIME[i] = 0;
            }
            for (int i = 0; i < 16; i++)
            { 
-               COD[i] = (uint)0; 
+               COD[i] = 0; 
            }
 
            initx();
@@ -120,11 +120,11 @@ namespace GameStateManagement
            {
                MM[i] = new uint[NC]; // make the columns
            }
-           for (uint r = (uint)0; r < NC; r++)
+           for (uint r = 0; r < NC; r++)
            {
-               for (uint c = (uint)0; c < NC; c++)
+               for (uint c = 0; c < NC; c++)
                {
-                   MM[r][c] = (uint)0;
+                   MM[r][c] = 0;
                }
            }
         }
@@ -149,9 +149,9 @@ namespace GameStateManagement
             }
 
             y =  x[k];
-            y ^= (y << 7) & (uint)0x2b5b2500; /* s and b, magic vectors */
-            y ^= (y << 15) & (uint)0xdb8b0000; /* t and c, magic vectors: less than 32 bits */
-            y &= (uint)0xffffffff;		/* for error case 'int length = 64 bits' */
+            y ^= (y << 7) & 0x2b5b2500; /* s and b, magic vectors */
+            y ^= (y << 15) & 0xdb8b0000; /* t and c, magic vectors: less than 32 bits */
+            y &= 0xffffffff;		/* for error case 'int length = 64 bits' */
             y ^= (y >> 16);
             k++;
             return y;
@@ -165,14 +165,14 @@ namespace GameStateManagement
         {
             uint i, e;
             e = tt800();
-            for (i = (uint)0; i < NC; i++)
+            for (i = 0; i < NC; i++)
             {
                 if (e < Level[i])
                 {
                     return i;
                 }
             }
-            return NC - (uint)1;
+            return NC - 1;
         }
 
 
@@ -217,7 +217,7 @@ namespace GameStateManagement
             {
                 index = Et1[i];
                 m = Letters[index];
-                if (index != (uint)0)
+                if (index != 0)
                 {
                     Text = Text + m;
                 }

@@ -113,7 +113,7 @@ namespace GameStateManagement
                     {
                         // Linear ramp from 0 to 255 over GG.SlideIn seconds; halfway through,
                         // TransitionTime / SlideIn = 0.5 gives 127.
-                        fadeLocal = (byte)((TransitionTime / GG.SlideIn) * (int)255);
+                        fadeLocal = (byte)((TransitionTime / GG.SlideIn) * 255);
                     }
                     else
                     {
@@ -128,7 +128,7 @@ namespace GameStateManagement
                     {
                         // Linear ramp from 255 down to 0 over GG.SlideOut seconds; halfway
                         // through, 255 - 127.5 truncates to 127.
-                        fadeLocal = (byte)(255-(TransitionTime / GG.SlideOut) * (int)255);
+                        fadeLocal = (byte)(255-(TransitionTime / GG.SlideOut) * 255);
                     }
                     else
                     {
@@ -447,7 +447,7 @@ namespace GameStateManagement
              cFont = Color.White;
              vsize2 = gameFont.MeasureString(text2);
              pos.X += 4 + vsize1.X * GG.Scale1;
-             pos.Y += ((vsize1.Y * (float)GG.Scale1 / 2) - (vsize2.Y * (float)GG.Scale2 / 2));
+             pos.Y += ((vsize1.Y * GG.Scale1 / 2) - (vsize2.Y * GG.Scale2 / 2));
              spriteBatch.DrawString(gameFont, text2, pos, cFont,
                          0, Vector2.Zero, GG.Scale2, SpriteEffects.None, 0);
          }

@@ -106,11 +106,11 @@ namespace GameStateManagement
     {
       // The bar for player one sits near the left edge and the bar for player two near x 1161,
       // mirroring the lives counters at the top corners.
-      Bar_Energy1 = new HealthBar(new Vector2(95, 103), (float)(1.00F), spriteBatch, mHealthBar);
+      Bar_Energy1 = new HealthBar(new Vector2(95, 103), 1.00F, spriteBatch, mHealthBar);
     }
     void initBar2()
     {
-      Bar_Energy2 = new HealthBar(new Vector2(1161, 103), (float)(1.00F), spriteBatch, mHealthBar);
+      Bar_Energy2 = new HealthBar(new Vector2(1161, 103), 1.00F, spriteBatch, mHealthBar);
     }
 
     /// <summary>
@@ -600,8 +600,8 @@ namespace GameStateManagement
       RectangleF rect;
       int pla = 0;
 
-      rect.X = (float)(0.0F);
-      rect.Y = (float)(0.0F);
+      rect.X = 0.0F;
+      rect.Y = 0.0F;
       rect.Width = GG.BufferSize.X;
       rect.Height = GG.BufferSize.Y;
 
@@ -610,13 +610,13 @@ namespace GameStateManagement
 
       // Player one's lives are drawn 54 pixels in from the top-left. Player two's are drawn at the
       // right edge minus 96, so they mirror it.
-      position.X = rect.Left + (float)(54.0);
-      position.Y = rect.Top + (float)(54.0F);
+      position.X = rect.Left + 54.0F;
+      position.Y = rect.Top + 54.0F;
 
       Color = Color.Red;
-      Color.A = (byte)(125);
+      Color.A = 125;
 
-      spriteBatch.DrawString(numFont, st, position, Color, 0, Vector2.Zero, (float)(1.25F), 0, 0);
+      spriteBatch.DrawString(numFont, st, position, Color, 0, Vector2.Zero, 1.25F, 0, 0);
 
 
 
@@ -639,8 +639,8 @@ namespace GameStateManagement
       string st;
       RectangleF rect;
 
-      rect.X = (float)(0.0F);
-      rect.Y = (float)(0.0F);
+      rect.X = 0.0F;
+      rect.Y = 0.0F;
       rect.Width = GG.BufferSize.X;
       rect.Height = GG.BufferSize.Y;
 
@@ -648,13 +648,13 @@ namespace GameStateManagement
       st = "" + Lives[1];
 
       position.X = rect.Left + (float)(rect.Width - 54.0-42.0);
-      position.Y = rect.Top + (float)(54.0F);
+      position.Y = rect.Top + 54.0F;
 
 
       Color = Color.Red;
-      Color.A = (byte)(125);
+      Color.A = 125;
 
-      spriteBatch.DrawString(numFont, st, position, Color, 0, Vector2.Zero, (float)(1.25F), 0, 0);
+      spriteBatch.DrawString(numFont, st, position, Color, 0, Vector2.Zero, 1.25F, 0, 0);
 
 
       if (Pl[1].HavePU)

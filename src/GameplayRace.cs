@@ -41,7 +41,7 @@ namespace GameStateManagement
         private XNA2dCameraZ myCam;
         private Viewport vporto = new Viewport();
 
-        private Color fade = new Color((byte)0, (byte)0, (byte)0);
+        private Color fade = new Color(0, 0, 0);
         private bool Start;
         private bool End;
         #endregion
@@ -665,7 +665,7 @@ namespace GameStateManagement
             float Scale = GG.MenuScale;
             Color col = Color.Yellow;
             Vector2 Pos = new Vector2();
-            Vector2 posHealthBar = new Vector2(0, (int)numFont.LineSpacing / 2);
+            Vector2 posHealthBar = new Vector2(0, numFont.LineSpacing / 2);
             string s;
             RectangleF r;
             int p = 0;

@@ -62,7 +62,7 @@ namespace GameStateManagement
         public static void InitVert(ref Vector2[] V, int W, int H)
         {
             int cnt;
-            for(cnt=0; cnt<6; cnt++)
+            for(cnt=0; cnt<NumLati; cnt++)
             {
                 V[cnt] = new Vector2(0, 0);
             }
@@ -268,7 +268,7 @@ namespace GameStateManagement
             Pos.X = c;
             // Subtracting the column parity removes the half-row shift of odd columns before
             // halving.
-            Pos.Y = (float)Math.Floor((float)((r - Math.Abs(c % 2)) / 2f));
+            Pos.Y = (float)Math.Floor((r - Math.Abs(c % 2)) / 2f);
         }
 //
 // Return world coord of rect coord c, r

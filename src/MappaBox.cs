@@ -217,7 +217,7 @@ namespace GameStateManagement
                         SquaraoP = SquaraoS = NUL;
                         In = NUL;
 
-                        for (int i = 0; i < 6; i++)
+                        for (int i = 0; i < HexO.NumLati; i++)
                         {
                             Cell.HexVert(SquaraoE, i, ref VS, ref VE);
                             if (Cell.Intersect(XStart, XEnd, VS, VE, ref Cross))
@@ -245,7 +245,7 @@ namespace GameStateManagement
                         }
                         if (SquaraoN != NUL)
                         {
-                            for (int i = 0; i < 6; i++)
+                            for (int i = 0; i < HexO.NumLati; i++)
                             {
                                 Cell.HexVert(SquaraoN, i, ref VS, ref VE);
                                 if (Cell.Intersect(XStart, XEnd, VS, VE, ref Cross))
@@ -351,7 +351,7 @@ namespace GameStateManagement
                         if ((SquaraoE == XEWorld) || (SquaraoN == XEWorld)) break;
                         SquaraoP = SquaraoS = NUL;
                         DebugHex = NUL;
-                        for (int i = 0; i < 6; i++)
+                        for (int i = 0; i < HexO.NumLati; i++)
                         {
                             Cell.HexVert(SquaraoE, i, ref VS, ref VE);
                             if (Cell.Intersect(XStart, XEnd, VS, VE, ref DebugHex))
@@ -374,7 +374,7 @@ namespace GameStateManagement
                         }
                         if (SquaraoN != NUL)
                         {
-                            for (int i = 0; i < 6; i++)
+                            for (int i = 0; i < HexO.NumLati; i++)
                             {
                                 Cell.HexVert(SquaraoN, i, ref VS, ref VE);
                                 if (Cell.Intersect(XStart, XEnd, VS, VE, ref DebugHex))
@@ -417,7 +417,7 @@ namespace GameStateManagement
             Vector2 VE = Vector2.Zero;
             Vector2 DebugHex = Vector2.Zero;
 
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < HexO.NumLati; i++)
             {
                 Cell.HexVert(hex, i, ref VS, ref VE);
                 if (Cell.Intersect(XStart, XEnd, VS, VE, ref DebugHex))
@@ -841,7 +841,7 @@ namespace GameStateManagement
 
                         //verifico che siano tutte minore di stopcount escluse quelle oltre il bordo dalla mappa
                         next = true;
-                        for (h = 0; h < 6; h++)
+                        for (h = 0; h < HexO.NumLati; h++)
                         {
                             Cell.AdjHex(CurrentHex, h, ref AdjHex);
                             if (IsInMap(AdjHex))
@@ -879,7 +879,7 @@ namespace GameStateManagement
 
                         //verifico che siano tutte maggiore di stopcount escluse quelle oltre il bordo dalla mappa
                         next = true;
-                        for (h = 0; h < 6; h++)
+                        for (h = 0; h < HexO.NumLati; h++)
                         {
                             Cell.AdjHex(CurrentHex, h, ref AdjHex);
                             if (IsInMap(AdjHex))
@@ -987,7 +987,7 @@ namespace GameStateManagement
                         TriangleC1.B = (byte)(255 - StartI * ByCount);
                     }
 
-                    for (int h = 0; h < 6; h++)
+                    for (int h = 0; h < HexO.NumLati; h++)
                     {
                         Cell.AdjHex(HexW, h, ref AdjHex);
                         if (IsInMap(AdjHex))

@@ -43,7 +43,7 @@ static public float CalculateMass(Vector2[] A, int Anum, float density)
     {
         Vector2 v0 = A[i];
         Vector2 v1 = A[j];
-        area += (float)Math.Abs(Matrix2x2.Cross(v0, v1));
+        area += Math.Abs(Matrix2x2.Cross(v0, v1));
     }
     // A two-vertex segment has no area, so it gets the same fixed mass as a point.
     if (Anum <= 2)
@@ -69,7 +69,7 @@ static public float CalculateInertia(Vector2[] A, int Anum, float mass)
     {
         Vector2 v0 = A[i];
         Vector2 v1 = A[j];
-        float w = (float)Math.Abs(Matrix2x2.Cross(v0, v1));
+        float w = Math.Abs(Matrix2x2.Cross(v0, v1));
         float rx = Vector2.Dot(v1, v1) + Vector2.Dot(v1, v0) + Vector2.Dot(v0, v0);
         ui += w * rx;
         ua += w;

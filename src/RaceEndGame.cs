@@ -242,7 +242,7 @@ namespace GameStateManagement
             cFont = Color.White;
             vsize2 = gameFont.MeasureString(text2);
             pos.X += 4 + vsize1.X * GG.Scale1;
-            pos.Y += ((vsize1.Y * (float)GG.Scale1 / 2) - (vsize2.Y * (float)GG.Scale2 / 2));
+            pos.Y += ((vsize1.Y * GG.Scale1 / 2) - (vsize2.Y * GG.Scale2 / 2));
             spriteBatch.DrawString(gameFont, text2, pos, cFont,
                         0, Vector2.Zero, GG.Scale2, SpriteEffects.None, 0);
         }

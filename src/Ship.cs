@@ -292,7 +292,7 @@ namespace GameStateManagement
             {
                 Microsoft.Xna.Framework.Vector2 v1 = A[i1];
                 Microsoft.Xna.Framework.Vector2 v2 = A[i2];
-                area += (float)Math.Abs(Matrix2x2.Cross(v1, v2));
+                area += Math.Abs(Matrix2x2.Cross(v1, v2));
             }
             // Two vertices have no area, so 10·0.5·density gives the same 5·density as the case
             // above.
@@ -318,7 +318,7 @@ namespace GameStateManagement
             {
                 Microsoft.Xna.Framework.Vector2 xP0 = A[i1];
                 Microsoft.Xna.Framework.Vector2 xP1 = A[i2];
-                float D = (float)Math.Abs(Matrix2x2.Cross(xP0, xP1));
+                float D = Math.Abs(Matrix2x2.Cross(xP0, xP1));
                 float A1 =  Microsoft.Xna.Framework.Vector2.Dot(xP1, xP1)
                           + Microsoft.Xna.Framework.Vector2.Dot(xP1, xP0)
                           + Microsoft.Xna.Framework.Vector2.Dot(xP0, xP0);
