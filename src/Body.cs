@@ -46,7 +46,7 @@ namespace GameStateManagement
             get { return (m_fMass < 0.0001f); }
         }
 
-        public bool Ismovable
+        public bool IsMovable
         {
             get { return (m_fMass >= 0.0001f); }
         }
