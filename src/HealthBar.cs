@@ -14,7 +14,7 @@ namespace GameStateManagement
         private SpriteBatch spriteBatch;
         private Texture2D mHealthBar;
 
-        private int levele;
+        private int level;
 
         private float div = 18;
 
@@ -31,7 +31,7 @@ namespace GameStateManagement
             energia = e;
             spriteBatch = sB;
             mHealthBar = mH;
-            levele = 0;
+            level = 0;
         }
 
         public void Dispose()
@@ -42,7 +42,7 @@ namespace GameStateManagement
             energia = e;
             // Energy 0.5 gives 9 red segments out of 18. The value is truncated, and energy above
             // 1 gives more than 18 red segments and no yellow ones.
-            levele = (int)(energia * div);
+            level = (int)(energia * div);
         }
         
         /// <summary>
@@ -54,7 +54,7 @@ namespace GameStateManagement
             Color c = Color.Red;
             c.A = 125;
             p.X = pos.X + ps.X;
-            for (int i = 0; i < levele; i++)
+            for (int i = 0; i < level; i++)
             {
                 c = Color.Red;
                 c.A = 125;
@@ -66,9 +66,9 @@ namespace GameStateManagement
             c = Color.Yellow;
             c.A = 125;
 
-            // Yellow fills from levele up to 18, so there are always 18 segments while energy
+            // Yellow fills from level up to 18, so there are always 18 segments while energy
             // stays within 0 to 1.
-            for (int i = levele; i < div; i++)
+            for (int i = level; i < div; i++)
             {
                 c = Color.Yellow;
                 c.A = 125;
