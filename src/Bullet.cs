@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 
 namespace GameStateManagement
@@ -23,7 +22,7 @@ namespace GameStateManagement
         /// <summary>
         /// Centre of the square texture, half of BulletTexW on each axis.
         /// </summary>
-        public Vector2 O = new Vector2((GG.BulletTexW - 0) / 2,(GG.BulletTexW - 0) / 2);
+        public Vector2 O = new Vector2(GG.BulletTexW / 2, GG.BulletTexW / 2);
         private RectangleF Box = new RectangleF(0, 0, GG.BulletTexW, GG.BulletTexW);
         public float Life;
         public bool Rimbalza;
@@ -77,7 +76,7 @@ namespace GameStateManagement
         /// </summary>
         public void On(Vector2 Pos, float dir, float speed, Vector2 RS)
         {
-            CurrOffSet = Pos; ;
+            CurrOffSet = Pos;
             NewOffSet = Pos;
             Rotation=dir;
             Life = 0;
